@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// The online weapon choice. Button i stands for weapon id i of the current hero.
+/// </summary>
+public class OL_PanelSelectWeapon : MonoBehaviour
+{
+    public OL_ButtonSelectWeapon[] buttons;
+    // Gun pictures by weapon id.
+    public Sprite[] gunSprites;
+
+    /// <summary>
+    /// Weapon 0 is every hero's own gun and always usable; another weapon needs a level above 0.
+    /// A chosen weapon that is not usable falls back to weapon 0.
+    /// </summary>
+    public bool IsAvailable(int id)
+    {
+        return id == 0 || LWDataManager.WeaponLevel(LWDataManager.currentCharacter, id + string.Empty) > 0;
+    }
+
+    void OnEnable()
+    {
+        int hero = LWDataManager.currentCharacter;
+        if (!IsAvailable(Context.pvpWeaponID))
+        {
+            Context.pvpWeaponID = 0;
+        }
+        int selected = Context.pvpWeaponID;
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            buttons[i].panelSelectWeapon = this;
+            buttons[i].SetData(i, gunSprites[i], LWDataManager.WeaponLevel(hero, i + string.Empty), IsAvailable(i), i == selected);
+        }
+    }
+
+    /// <summary>Turns every other button's toggle off (button i is weapon i).</summary>
+    public void SelectWeapon(int id)
+    {
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            if (i != id)
+            {
+                buttons[i].toggle.isOn = false;
+            }
+        }
+    }
+}
