@@ -271,4 +271,69 @@ public class FirebaseAnalystic : MonoBehaviour
             Firebase.Analytics.FirebaseAnalytics.LogEvent(USING_ITEM, STORYMODE, amount);
         }
     }
+
+    /// <summary>
+    /// Online events: the mode is the event (ONLINEMODE, MULTI_PVP or MULTI_COOP), the kind of
+    /// event is the parameter name (ADMOB, INFO, ON_PLAY or RESULT), and the detail is the text
+    /// value. For example, creating a co-op room logs EXT_MULTI_COOP with PLAY = "CREATE_ROOM".
+    /// </summary>
+    public static void LogAdmobOnline()
+    {
+        if (LWDataManager.FirebaseEnable)
+        {
+            Firebase.Analytics.FirebaseAnalytics.LogEvent(ONLINEMODE, ADMOB, SHOW);
+        }
+    }
+    public static void LogLikeOnline()
+    {
+        if (LWDataManager.FirebaseEnable)
+        {
+            Firebase.Analytics.FirebaseAnalytics.LogEvent(ONLINEMODE, INFO, "LIKE");
+        }
+    }
+    public static void LogDislikeOnline()
+    {
+        if (LWDataManager.FirebaseEnable)
+        {
+            Firebase.Analytics.FirebaseAnalytics.LogEvent(ONLINEMODE, INFO, "DISLIKE");
+        }
+    }
+    public static void LogDisconnect(string reason)
+    {
+        if (LWDataManager.FirebaseEnable)
+        {
+            Firebase.Analytics.FirebaseAnalytics.LogEvent(ONLINEMODE, INFO, "Disconnect:" + reason);
+        }
+    }
+    public static void LogClickPlayPvp()
+    {
+        if (LWDataManager.FirebaseEnable)
+        {
+            Firebase.Analytics.FirebaseAnalytics.LogEvent(MULTI_PVP, ON_PLAY, ON_CLICK_QUICKPLAY);
+        }
+    }
+    public static void LogClickPlayCoop(bool isCreateRoom)
+    {
+        if (LWDataManager.FirebaseEnable)
+        {
+            Firebase.Analytics.FirebaseAnalytics.LogEvent(MULTI_COOP, ON_PLAY, isCreateRoom ? ON_CREATE_ROOM : ON_CLICK_QUICKPLAY);
+        }
+    }
+    /// <summary>
+    /// The match time in seconds is sent as text, like the challenge results: "Win:95".
+    /// </summary>
+    public static void LogCoopWin(int time)
+    {
+        if (LWDataManager.FirebaseEnable)
+        {
+            Firebase.Analytics.FirebaseAnalytics.LogEvent(MULTI_COOP, RESULT, "Win:" + time);
+        }
+    }
+    public static void LogCoopLose(int time)
+    {
+        if (LWDataManager.FirebaseEnable)
+        {
+            Firebase.Analytics.FirebaseAnalytics.LogEvent(MULTI_COOP, RESULT, "Lose:" + time);
+        }
+    }
 }

@@ -107,7 +107,7 @@ public class OL_GUIManager : Singleton<OL_GUIManager>
         Context.REASON_ADMOB = "ONL_QUIT";
         AdmobAds.Instance.ShowInterstitial();
         Context.indexMatch = 0;
-        Analytics.LogAdmobOnline();
+        FirebaseAnalystic.LogAdmobOnline();
         OL_GameController gameController = FindObjectOfType<OL_GameController>();
         gameController.QuitGame();
     }

@@ -1,4 +1,4 @@
-using MoreMountains.CorgiEngine;
+using MoreMountains.Tools;
 using UnityEngine;
 
 /// <summary>

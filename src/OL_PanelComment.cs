@@ -15,11 +15,11 @@ public class OL_PanelComment : MonoBehaviour
 
     public void Like()
     {
-        Analytics.LogLikeOnline();
+        FirebaseAnalystic.LogLikeOnline();
     }
 
     public void Dislike()
     {
-        Analytics.LogDislikeOnline();
+        FirebaseAnalystic.LogDislikeOnline();
     }
 }

@@ -235,12 +235,12 @@ public class OL_PanelEndGame : MonoBehaviour
                     if (playerResult == 1)
                     {
                         LWDataManager.CoopWin++;
-                        Analytics.LogCoopWin((int)time);
+                        FirebaseAnalystic.LogCoopWin((int)time);
                     }
                     else if (playerResult == -1)
                     {
                         LWDataManager.CoopLose++;
-                        Analytics.LogCoopLose((int)time);
+                        FirebaseAnalystic.LogCoopLose((int)time);
                     }
                 }
                 break;

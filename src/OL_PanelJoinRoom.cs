@@ -38,7 +38,7 @@ public class OL_PanelJoinRoom : Photon.PunBehaviour {
 			if(Time.time - timeJoin > 30){
 				Disconnect ();
 				Context.Confirm.AddOkMessage("Sorry! Network Error",null,null,"I see");
-				Analytics.LogDisconnect("Cannot load map after join room");
+				FirebaseAnalystic.LogDisconnect("Cannot load map after join room");
 			}
 		}else if (isClickJoin) {
 			if (Time.time - timeClickJoin > 30) {
@@ -49,7 +49,7 @@ public class OL_PanelJoinRoom : Photon.PunBehaviour {
 				panelRoomNotFound.GetComponent<Text> ().text = "Room not found";
 				buttonJoin.SetActive (true);
 				panelJoining.SetActive (false);
-				Analytics.LogDisconnect("Cannot find room to join");
+				FirebaseAnalystic.LogDisconnect("Cannot find room to join");
 			}
 		}
 	}

@@ -114,7 +114,7 @@ public class OL_PanelLobby : MonoBehaviour {
 				Context.battleFee = Context.quickPlayFee;
 				SetPlayerData ();
 				connecting.gameObject.SetActive (true);
-				Analytics.LogClickPlayPvp();
+				FirebaseAnalystic.LogClickPlayPvp();
 			} else {
 				Context.Confirm.AddOkMessage ("No connection!\nCheck your network and try again", null, null, "OK");
 			}
@@ -136,7 +136,7 @@ public class OL_PanelLobby : MonoBehaviour {
 				Context.battleFee = Context.createRoomFee;
 				SetPlayerData ();
 				connecting.gameObject.SetActive (true);
-				Analytics.LogClickPlayCoop (true);
+				FirebaseAnalystic.LogClickPlayCoop (true);
 			} else {
 				Context.Confirm.AddOkMessage ("No connection!\nCheck your network and try again", null, null, "OK");
 			}
@@ -155,7 +155,7 @@ public class OL_PanelLobby : MonoBehaviour {
 				Context.battleFee = Context.quickPlayFee;
 				SetPlayerData ();
 				connecting.gameObject.SetActive (true);
-				Analytics.LogClickPlayCoop (false);
+				FirebaseAnalystic.LogClickPlayCoop (false);
 			} else {
 				Context.Confirm.AddOkMessage ("No connection!\nCheck your network and try again", null, null, "OK");
 			}
@@ -175,7 +175,7 @@ public class OL_PanelLobby : MonoBehaviour {
 			Context.battleFee = 0;
 			SetPlayerData ();
 			connecting.gameObject.SetActive (true);
-			Analytics.LogClickPlayCoop (false);
+			FirebaseAnalystic.LogClickPlayCoop (false);
 		} else {
 			Context.Confirm.AddOkMessage ("No connection!\nCheck your network and try again", null, null, "OK");
 		}

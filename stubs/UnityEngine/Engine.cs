@@ -329,7 +329,7 @@ namespace UnityEngine
         {
             for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
             {
-                bool engineType = t.Assembly == typeof(Engine).Assembly;
+                bool engineType = t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace == "TMPro");
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (engineType || field.IsPublic || field.IsDefined(typeof(SerializeField)))

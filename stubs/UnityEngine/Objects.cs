@@ -79,6 +79,11 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; private set; }
 
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
         public GameObject() : this("GameObject")
         {
         }
