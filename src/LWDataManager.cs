@@ -24,14 +24,12 @@ public static class LWDataManager
     public static void AddGolds(int value) { AddGolds(value, null); }
 
     /// <summary>
-    /// Adds value (negative to spend); the total never drops below 0. Spending is logged as coin
-    /// use. source only names where the gold came from, for the log. Callers publish
-    /// ShopMessages.CoinMessage themselves.
+    /// Adds value to the gold. source only names where the gold came from, for the log. Callers
+    /// publish ShopMessages.CoinMessage themselves.
     /// </summary>
     public static void AddGolds(int value, string source)
     {
-        PlayerPrefs.SetInt("golds", Mathf.Max(0, GetGolds() + value));
-        if (value < 0) FirebaseAnalystic.LogUsingCoin(-value);
+        PlayerPrefs.SetInt("golds", GetGolds() + value);
         if (source != null) Context.Log("Gold " + value + " from " + source);
     }
 
@@ -48,7 +46,6 @@ public static class LWDataManager
 
     /// <summary>A hero's weapon level; weapon key "-1" holds the hero's own level.</summary>
     public static int WeaponLevel(int hero, string weaponKey) { return Int("level_" + hero + "_" + weaponKey); }
-    public static void SetWeaponLevel(int hero, string weaponKey, int level) { PlayerPrefs.SetInt("level_" + hero + "_" + weaponKey, level); }
 
     public static int currentCharacter { get { return Int("current_character"); } set { PlayerPrefs.SetInt("current_character", value); } }
     public static int IdAvatar { get { return Int("id_avatar"); } set { PlayerPrefs.SetInt("id_avatar", value); } }

@@ -11,9 +11,8 @@ public class OL_PanelSelectWeapon : MonoBehaviour
 
     /// <summary>
     /// Weapon 0 is every hero's own gun and always usable; another weapon needs a level above 0.
-    /// A chosen weapon that is not usable falls back to weapon 0.
     /// </summary>
-    public bool IsAvailable(int id)
+    bool IsAvailable(int id)
     {
         return id == 0 || LWDataManager.WeaponLevel(LWDataManager.currentCharacter, id + string.Empty) > 0;
     }
@@ -21,10 +20,6 @@ public class OL_PanelSelectWeapon : MonoBehaviour
     void OnEnable()
     {
         int hero = LWDataManager.currentCharacter;
-        if (!IsAvailable(Context.pvpWeaponID))
-        {
-            Context.pvpWeaponID = 0;
-        }
         int selected = Context.pvpWeaponID;
         for (int i = 0; i < buttons.Length; i++)
         {
