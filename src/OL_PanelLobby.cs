@@ -258,7 +258,7 @@ public class OL_PanelLobby : MonoBehaviour {
         for (int i = 0; i < Context.medalRank.Length; i++)
         {
             // Strict comparison with thresholds assumed ascending: with medalRank {0, 100, 300},
-            // 100 medals gives rank 1 and 101 gives rank 1 too, while 0 medals stays at rank 0.
+            // 100 medals stays at rank 0 and 101 gives rank 1, while 0 medals stays at rank 0.
             if (medal > Context.medalRank[i])
             {
                 rankCurrent = i;

@@ -213,6 +213,24 @@ public static class PhotonNetwork
         return true;
     }
 
+    /// <summary>
+    /// Creates the named room in the connected region with the local player as its master client,
+    /// then calls OnJoinedRoom. Returns false when not connected or already in a room.
+    /// </summary>
+    public static bool CreateRoom(string roomName)
+    {
+        if (!connected || room != null)
+        {
+            return false;
+        }
+        room = new Room(roomName, 0);
+        room.players.Add(player);
+        room.masterClient = player;
+        RegionRooms(CloudRegion).Add(room);
+        Callback(b => b.OnJoinedRoom());
+        return true;
+    }
+
     /// <summary>Leaves the current room and calls OnLeftRoom. An emptied room is closed.</summary>
     public static bool LeaveRoom()
     {

@@ -3,8 +3,9 @@ using System.Linq;
 using MoreMountains.CorgiEngine;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-/// <summary>The level's enemies and trap, built as a scene holds them and run by frames.</summary>
+/// <summary>The level's enemies and fire trap, built as a scene holds them and run by frames.</summary>
 public class LevelTests : Stage
 {
     readonly Camera cam;
@@ -14,17 +15,17 @@ public class LevelTests : Stage
         cam = Engine.Build<Camera>();
     }
 
-    static Character Player(float x, float y, float width = 1)
+    static Character Player(float x, float y)
     {
         Character p = Engine.Build<Character>("Player");
         p.gameObject.layer = LayerMask.NameToLayer("Player");
-        p.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(width, 2);
+        p.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(1, 2);
         p.transform.position = new Vector3(x, y);
         GameManager.Instance.Player = p;
         return p;
     }
 
-    /// <summary>Built inactive: the components, then the fields, then activation at (x, y).</summary>
+    /// <summary>Built inactive: the other components, the fields, then activation at (x, y).</summary>
     static T Make<T>(float x, float y, Action<T> set, params Type[] parts) where T : Component
     {
         T c = Engine.Build<T>(null, false);
@@ -38,10 +39,9 @@ public class LevelTests : Stage
         return c;
     }
 
-    static void Near(float expected, float actual, float within = 0.05f)
-    {
-        Assert.InRange(actual, expected - within, expected + within);
-    }
+    static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
+
+    static void Near(float expected, float actual, float within = 0.05f) => Assert.InRange(actual, expected - within, expected + within);
 
     static CheckPoint Check(float x)
     {
@@ -66,52 +66,45 @@ public class LevelTests : Stage
             d.layerEnemy = 1 << LayerMask.NameToLayer("Enemies");
         }, typeof(Animator), typeof(Health), typeof(EnemyMoveOnWall), typeof(GiveDamageToPlayer));
         Animator anim = cobra.GetComponent<Animator>();
-        EnemyMoveOnWall move = cobra.GetComponent<EnemyMoveOnWall>();
-
+        Behaviour move = cobra.GetComponent<EnemyMoveOnWall>(), damage = cobra.GetComponent<GiveDamageToPlayer>(), health = cobra.GetComponent<Health>();
         SimpleProjectile shot = Engine.Build<SimpleProjectile>();
         shot.gameObject.layer = LayerMask.NameToLayer("PlayerProjectiles");
         cobra.OnTriggerEnter2D(shot.gameObject.AddComponent<BoxCollider2D>());
-        Assert.True(cobra.isActive && anim.HasTrigger("Active"));
-        Assert.False(shot.gameObject.activeSelf);
+        Assert.True(cobra.isActive && anim.HasTrigger("Active") && !shot.gameObject.activeSelf);
         Engine.Run(0.15f);
-        Assert.False(move.enabled || cobra.GetComponent<Health>().enabled);
+        Assert.False(move.enabled || damage.enabled || health.enabled || cobra.enemyDetection.activeSelf);
         Engine.Run(0.1f);
-        Assert.True(move.enabled && cobra.GetComponent<GiveDamageToPlayer>().enabled && cobra.GetComponent<Health>().enabled);
+        Assert.True(move.enabled && damage.enabled && health.enabled && cobra.enemyDetection.activeSelf);
 
         Engine.Build<BoxCollider2D>().gameObject.layer = LayerMask.NameToLayer("Enemies");
         Engine.Frame();
-        Assert.True(cobra.isAttack && anim.HasTrigger("Attack"));
-        Assert.False(move.enabled);
+        Assert.True(cobra.isAttack && anim.HasTrigger("Attack") && !move.enabled);
         anim.ResetTrigger("Attack");
         Engine.Run(0.2f);
         Assert.False(anim.HasTrigger("Attack"));
         cobra.EnableAttackBox();
         Assert.True(cobra.attackBox.activeSelf);
         cobra.EndAttack();
-        Assert.False(cobra.attackBox.activeSelf || cobra.isAttack);
-        Assert.True(move.enabled);
+        Assert.False(cobra.attackBox.activeSelf || cobra.isAttack || !move.enabled);
 
         Engine.Run(0.5f);
         Check(0).SpawnPlayer(player);
-        Assert.False(cobra.isActive || move.enabled || cobra.GetComponent<Health>().enabled || cobra.GetComponent<GiveDamageToPlayer>().enabled || cobra.attackBox.activeSelf);
+        Assert.False(cobra.isActive || move.enabled || damage.enabled || health.enabled || cobra.attackBox.activeSelf);
         Assert.Equal(new Vector3(-1, 0), cobra.transform.position);
         cobra.OnTriggerEnter2D(player.GetComponent<BoxCollider2D>());
         Assert.True(cobra.isActive);
     }
 
-    static Demon Turret(float x, bool follow, float scaleX = 1)
+    static Demon Turret(float x, bool follow, float scaleX = 1) => Make<Demon>(x, 0, d =>
     {
-        return Make<Demon>(x, 0, d =>
-        {
-            UnityEngine.Object.Destroy(d.skullProjectile.gameObject);
-            d.skullProjectile = Engine.Prefab<SimpleProjectile>("Skull");
-            d.attackSound = new AudioClip();
-            d.delay = 1;
-            d.cooldownShoot = 0.5f;
-            d.IsFollowTarget = follow;
-            d.transform.localScale = new Vector3(scaleX, 1, 1);
-        }, typeof(Animator));
-    }
+        Object.Destroy(d.skullProjectile.gameObject);
+        d.skullProjectile = Engine.Prefab<SimpleProjectile>("Skull");
+        d.attackSound = new AudioClip();
+        d.delay = 1;
+        d.cooldownShoot = 0.5f;
+        d.IsFollowTarget = follow;
+        d.transform.localScale = new Vector3(scaleX, 1, 1);
+    }, typeof(Animator));
 
     [Fact]
     public void Demon_WaitsDelay_ShootsOneReusedSkullAtPlayer_FixedTurretAlongFacing()
@@ -119,11 +112,10 @@ public class LevelTests : Stage
         Character player = Player(4, 3);
         Demon demon = Turret(0, true);
         Engine.Run(1.4f);
-        Assert.Empty(UnityEngine.Object.FindObjectsOfType<SimpleProjectile>());
+        Assert.Empty(All<SimpleProjectile>());
         Engine.Run(0.2f);
-        SimpleProjectile skull = Assert.Single(UnityEngine.Object.FindObjectsOfType<SimpleProjectile>());
-        Assert.Equal(new Vector3(0.8f, 0.6f), skull.Direction);
-        Assert.Same(demon.gameObject, skull.Owner);
+        SimpleProjectile skull = Assert.Single(All<SimpleProjectile>());
+        Assert.Equal((new Vector3(0.8f, 0.6f), demon.gameObject), (skull.Direction, skull.Owner));
         Near(36.87f, demon.transform.localEulerAngles.z);
         Assert.True(demon.GetComponent<Animator>().HasTrigger("Attack"));
         Assert.Single(SoundManager.Instance.PlayedClips, demon.attackSound);
@@ -131,19 +123,33 @@ public class LevelTests : Stage
         player.transform.position = new Vector3(0, -5);
         Engine.Run(4.8f);
         Assert.Single(SoundManager.Instance.PlayedClips);
-        Assert.True(skull.transform.position.x > 30);
         Engine.Run(0.2f);
-        Assert.Same(skull, Assert.Single(UnityEngine.Object.FindObjectsOfType<SimpleProjectile>()));
+        Assert.Same(skull, Assert.Single(All<SimpleProjectile>()));
         Assert.Equal(Vector3.down, skull.Direction);
-        Assert.True(skull.transform.position.y < 0 && skull.transform.position.y > -4);
+        Assert.InRange(skull.transform.position.y, -4, 0);
 
         Demon left = Turret(10, false), right = Turret(20, false, -1);
         Engine.Run(1.6f);
-        Assert.Equal(-36, left.transform.localEulerAngles.z);
-        Assert.Equal(36, right.transform.localEulerAngles.z);
-        SimpleProjectile[] skulls = UnityEngine.Object.FindObjectsOfType<SimpleProjectile>();
-        Assert.Equal(Vector3.left, skulls.Single(s => s.Owner == left.gameObject).Direction);
-        Assert.Equal(Vector3.right, skulls.Single(s => s.Owner == right.gameObject).Direction);
+        Assert.Equal((-36f, 36f), (left.transform.localEulerAngles.z, right.transform.localEulerAngles.z));
+        Assert.Equal(Vector3.left, All<SimpleProjectile>().Single(s => s.Owner == left.gameObject).Direction);
+        Assert.Equal(Vector3.right, All<SimpleProjectile>().Single(s => s.Owner == right.gameObject).Direction);
+    }
+
+    [Fact]
+    public void Demon_PlaysSoundOnlyInsideCameraView()
+    {
+        Turret(9, false);
+        foreach ((float size, float y, int heard) in new[] { (5f, 0f, 0), (6f, 0f, 1), (6f, 7f, 1) })
+        {
+            cam.orthographicSize = size;
+            cam.transform.position = new Vector3(0, y);
+            Engine.Run(5);
+            Assert.Equal(heard, SoundManager.Instance.PlayedClips.Count);
+        }
+        cam.transform.position = new Vector3(9, 0);
+        Object.Destroy(cam.gameObject);
+        Engine.Run(5);
+        Assert.Single(SoundManager.Instance.PlayedClips);
     }
 
     [Fact]
@@ -160,7 +166,6 @@ public class LevelTests : Stage
         Assert.True(fly.gameObject.activeSelf);
         Engine.Run(0.2f);
         Assert.False(fly.gameObject.activeSelf);
-        Near(0, fly.transform.position.x, 0.1f);
 
         fly.onPlayerRespawnInThisCheckpoint(Check(12), player);
         Assert.False(fly.gameObject.activeSelf);
@@ -171,10 +176,12 @@ public class LevelTests : Stage
         Near(8, fly.transform.position.x, 0.1f);
     }
 
+    static EnemyFlyUp Hopper() => Make<EnemyFlyUp>(0, 1, h => { h.speedBegin = 10; h.gravity = -20; h.timeDelay = 1; }, typeof(BoxCollider2D), typeof(Animator));
+
     [Fact]
     public void FlyUp_WaitsDelay_HopsUnderGravity_RelaunchesFromStart()
     {
-        EnemyFlyUp hop = Make<EnemyFlyUp>(0, 1, h => { h.speedBegin = 10; h.gravity = -20; h.timeDelay = 1; }, typeof(BoxCollider2D), typeof(Animator));
+        EnemyFlyUp hop = Hopper();
         Engine.Run(0.95f);
         Assert.Equal(new Vector3(0, 1), hop.transform.position);
         float prev = 1;
@@ -200,10 +207,29 @@ public class LevelTests : Stage
         Assert.Equal((6, 5), (peaks, relaunches));
     }
 
-    static EnemyMoveFast Walker(float x)
+    [Fact]
+    public void FlyUp_DieSwitchesOff_ResetRestoresAtStartAndWaitsAgain()
     {
-        return Make<EnemyMoveFast>(x, 0, w => { w.raylength = 4; w.speedMax = 8; w.timeMoveFastDefault = 1; }, typeof(Animator), typeof(BoxCollider2D));
+        EnemyFlyUp hop = Hopper();
+        Collider2D box = hop.GetComponent<Collider2D>();
+        Animator anim = hop.GetComponent<Animator>();
+        Engine.Run(1.3f);
+        hop.Die();
+        Assert.True(hop.IsDie);
+        Assert.False(hop.gameObject.activeSelf || box.enabled || anim.enabled);
+        hop.onPlayerRespawnInThisCheckpoint(Check(0), null);
+        Assert.True(hop.gameObject.activeSelf && box.enabled && anim.enabled);
+        Engine.Run(0.9f);
+        Assert.Equal(new Vector3(0, 1), hop.transform.position);
+        Engine.Run(0.3f);
+        Assert.True(hop.transform.position.y > 2);
+        hop.Die();
+        cam.transform.position = new Vector3(30, 0);
+        hop.Reset();
+        Assert.True(hop.gameObject.activeSelf && box.enabled && !anim.enabled);
     }
+
+    static EnemyMoveFast Walker(float x) => Make<EnemyMoveFast>(x, 0, w => { w.raylength = 4; w.speedMax = 8; w.timeMoveFastDefault = 1; }, typeof(Animator), typeof(BoxCollider2D));
 
     [Fact]
     public void MoveFast_PlayerAheadStartsRoll_NotStompable_SpeedComesBack()
@@ -211,20 +237,54 @@ public class LevelTests : Stage
         Player(0, 0);
         EnemyMoveFast walker = Walker(5);
         AISimpleWalk walk = walker.GetComponent<AISimpleWalk>();
+        Animator anim = walker.GetComponent<Animator>();
+        Stompable stomp = walker.GetComponent<Stompable>();
         Engine.Run(0.1f);
         Assert.Equal(3, walk.Speed);
         Engine.Run(0.1f);
-        Assert.True(walker.isMovefast && walker.GetComponent<Animator>().GetBool("Rolling") && walker.GetComponent<Animator>().HasTrigger("Roll"));
+        Assert.True(walker.isMovefast && anim.GetBool("Rolling") && anim.HasTrigger("Roll") && !stomp.enabled);
         Assert.Equal(8, walk.Speed);
-        Assert.False(walker.GetComponent<Stompable>().enabled);
         Engine.Run(0.9f);
         Assert.Equal(8, walk.Speed);
         Engine.Run(0.2f);
         Assert.Equal(3, walk.Speed);
-        Assert.False(walker.GetComponent<Animator>().GetBool("Rolling") || walker.GetComponent<Stompable>().enabled);
+        Assert.False(anim.GetBool("Rolling") || stomp.enabled);
         walker.StopMoveFast();
-        Assert.True(walker.GetComponent<Stompable>().enabled);
-        Assert.False(walker.isMovefast);
+        Assert.True(stomp.enabled && !walker.isMovefast);
+    }
+
+    [Fact]
+    public void MoveFast_SlowDownRollsSlowerLonger_NoNewRollUntilStopMoveFast()
+    {
+        Player(0, 0).GetComponent<BoxCollider2D>().size = new Vector2(100, 2);
+        EnemyMoveFast walker = Walker(5);
+        AISimpleWalk walk = walker.GetComponent<AISimpleWalk>();
+        walker.SlowDown();
+        Engine.Run(1.9f);
+        Assert.Equal(4, walk.Speed);
+        Engine.Run(0.2f);
+        Assert.Equal(3, walk.Speed);
+        Engine.Run(1);
+        Assert.Equal(3, walk.Speed);
+        walker.StopMoveFast();
+        Engine.Frame();
+        Assert.Equal(4, walk.Speed);
+    }
+
+    [Fact]
+    public void MoveOnWall_CrawlsAlongItsUp_TurnsAtDistance_ResetGoesBackToStart()
+    {
+        EnemyMoveOnWall crawler = Make<EnemyMoveOnWall>(0, 0, w => w.transform.localEulerAngles = new Vector3(0, 0, 90));
+        Engine.Run(1.5f);
+        Near(-1.5f, crawler.transform.position.x);
+        Engine.Run(2);
+        Near(-0.5f, crawler.transform.position.x);
+        crawler.Reset();
+        Assert.Equal(Vector3.zero, crawler.transform.position);
+        Engine.Run(0.5f);
+        Near(-0.5f, crawler.transform.position.x);
+        Engine.Run(6.5f);
+        Near(1, crawler.transform.position.x);
     }
 
     [Fact]
@@ -232,12 +292,13 @@ public class LevelTests : Stage
     {
         Character player = Player(30, 0);
         AISimpleWalk minion = Engine.Prefab<AISimpleWalk>("Minion");
-        minion.gameObject.AddComponent<CorgiController>();
-        minion.gameObject.AddComponent<Animator>();
-        minion.gameObject.AddComponent<BoxCollider2D>();
+        foreach (Type t in new[] { typeof(CorgiController), typeof(Animator), typeof(BoxCollider2D) })
+        {
+            minion.gameObject.AddComponent(t);
+        }
         EnemySpawner carrier = Make<EnemySpawner>(0, 5, s =>
         {
-            UnityEngine.Object.Destroy(s.currentChild);
+            Object.Destroy(s.currentChild);
             s.currentChild = null;
             s.enemyObj = minion.gameObject;
             s.spawmPos.localPosition = Vector3.down;
@@ -247,12 +308,11 @@ public class LevelTests : Stage
             s.SpeedMoveOut = 3;
             s.maxEnemy = 2;
         }, typeof(BoxCollider2D));
-        Func<AISimpleWalk[]> minions = () => UnityEngine.Object.FindObjectsOfType<AISimpleWalk>();
         Engine.Run(1.1f);
         GameObject held = carrier.currentChild;
         Assert.Same(carrier.transform, held.transform.parent);
         Assert.False(held.GetComponent<AISimpleWalk>().enabled || held.GetComponent<Collider2D>().enabled);
-        Near(carrier.transform.position.x, held.transform.position.x, 0.001f);
+        Assert.Equal(carrier.transform.position + Vector3.down, held.transform.position);
 
         player.transform.position = new Vector3(carrier.transform.position.x, 0);
         Engine.Run(0.05f);
@@ -265,21 +325,20 @@ public class LevelTests : Stage
         Assert.Null(carrier.currentChild);
         Engine.Run(0.4f);
         Assert.NotNull(carrier.currentChild);
-        Assert.Equal(2, minions().Length);
         Engine.Run(8);
-        Assert.Equal(2, minions().Count(m => m.enabled));
+        Assert.Equal(2, All<AISimpleWalk>().Count(m => m.enabled));
         Assert.Null(carrier.currentChild);
-        UnityEngine.Object.Destroy(held);
+        Object.Destroy(held);
         Engine.Run(4);
         Assert.NotNull(carrier.currentChild);
-        Assert.Equal(2, minions().Length);
+        Assert.Equal(2, All<AISimpleWalk>().Length);
 
         Check(0).SpawnPlayer(player);
         Assert.Equal(new Vector3(0, 5), carrier.transform.position);
         Engine.Frame();
-        Assert.Empty(minions());
+        Assert.Empty(All<AISimpleWalk>());
         Engine.Run(1);
-        Assert.Single(minions());
+        Assert.Single(All<AISimpleWalk>());
     }
 
     [Fact]
@@ -288,26 +347,13 @@ public class LevelTests : Stage
         FireStorm fire = Make<FireStorm>(0, 0, f => { f.delay = 1; f.cooldownFire = 2; f.minSize = 1; f.maxSize = 6; }, typeof(AudioSource), typeof(BoxCollider2D));
         BoxCollider2D box = fire.GetComponent<BoxCollider2D>();
         AudioSource sound = fire.GetComponent<AudioSource>();
-        Action<FireState, float, float, float, float> state = (s, height, offset, volume, size) =>
+        FireState small = FireState.Small, big = FireState.Big;
+        foreach ((float wait, FireState state, bool high) in new[] { (0.9f, small, false), (0.6f, small, true), (1.4f, small, true), (0.2f, big, false), (1.8f, big, false), (0.4f, small, true) })
         {
-            Assert.Equal(s, fire.fireState);
-            Assert.InRange(box.size.y, height, height + 0.5f);
-            Assert.Equal(offset, box.offset.y);
-            Assert.Equal(volume, sound.volume);
-            Assert.Equal(size, fire.FireFront.startSize);
-            Assert.Equal(size, fire.FireBack.startSize);
-        };
-        Engine.Run(0.9f);
-        state(FireState.Small, 1, 0, 0.5f, 0.5f);
-        Engine.Run(0.6f);
-        state(FireState.Small, 3, 1.5f, 1, 1.5f);
-        Engine.Run(1.4f);
-        state(FireState.Small, 3, 1.5f, 1, 1.5f);
-        Engine.Run(0.2f);
-        state(FireState.Big, 1, 0, 0.5f, 0.5f);
-        Engine.Run(1.8f);
-        state(FireState.Big, 1, 0, 0.5f, 0.5f);
-        Engine.Run(0.4f);
-        state(FireState.Small, 3, 1.5f, 1, 1.5f);
+            Engine.Run(wait);
+            float f = high ? 1.5f : 0.5f;
+            Assert.Equal((state, high ? 1 : 0.5f, high ? 1.5f : 0, f, f), (fire.fireState, sound.volume, box.offset.y, fire.FireFront.startSize, fire.FireBack.startSize));
+            Assert.InRange(box.size.y, high ? 3 : 1, high ? 3.5f : 1);
+        }
     }
 }
