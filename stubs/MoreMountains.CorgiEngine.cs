@@ -23,18 +23,37 @@ namespace MoreMountains.CorgiEngine
 
     public class CheckPoint : MonoBehaviour
     {
+        List<MonoBehaviour> listeners;
+
+        /// <summary>The level's respawn listeners, gathered once as the level starts.</summary>
+        void Start()
+        {
+            listeners = new List<MonoBehaviour>();
+            foreach (MonoBehaviour behaviour in FindObjectsOfType<MonoBehaviour>())
+            {
+                if (behaviour is IPlayerRespawnListener)
+                {
+                    listeners.Add(behaviour);
+                }
+            }
+        }
+
         /// <summary>
         /// Stand-in hook, as the engine does when the player respawns here: tells every respawn
-        /// listener on an active object in the scene. Listeners on inactive objects are not found.
+        /// listener gathered at the level's start, switched off since or not (destroyed ones are
+        /// skipped).
         /// </summary>
         public void SpawnPlayer(ICharacterBehavior player)
         {
-            foreach (MonoBehaviour behaviour in FindObjectsOfType<MonoBehaviour>())
+            if (listeners == null)
             {
-                IPlayerRespawnListener listener = behaviour as IPlayerRespawnListener;
+                Start();
+            }
+            foreach (MonoBehaviour listener in listeners)
+            {
                 if (listener != null)
                 {
-                    listener.onPlayerRespawnInThisCheckpoint(this, player);
+                    ((IPlayerRespawnListener)listener).onPlayerRespawnInThisCheckpoint(this, player);
                 }
             }
         }

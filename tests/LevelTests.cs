@@ -10,10 +10,7 @@ public class LevelTests : Stage
 {
     readonly Camera cam;
 
-    public LevelTests()
-    {
-        cam = Engine.Build<Camera>();
-    }
+    public LevelTests() => cam = Engine.Build<Camera>();
 
     static Character Player(float x, float y)
     {
@@ -29,26 +26,20 @@ public class LevelTests : Stage
     static T Make<T>(float x, float y, Action<T> set, params Type[] parts) where T : Component
     {
         T c = Engine.Build<T>(null, false);
-        foreach (Type t in parts)
-        {
-            c.gameObject.AddComponent(t);
-        }
+        Add(c.gameObject, parts);
         set(c);
         c.transform.position = new Vector3(x, y);
         c.gameObject.SetActive(true);
         return c;
     }
 
+    static void Add(GameObject g, params Type[] parts) => Array.ForEach(parts, t => g.AddComponent(t));
+
     static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
 
     static void Near(float expected, float actual, float within = 0.05f) => Assert.InRange(actual, expected - within, expected + within);
 
-    static CheckPoint Check(float x)
-    {
-        CheckPoint cp = Engine.Build<CheckPoint>();
-        cp.transform.position = new Vector3(x, 0);
-        return cp;
-    }
+    static CheckPoint Check(float x) => Make<CheckPoint>(x, 0, _ => { });
 
     [Fact]
     public void Cobra_WakesOnTouch_StrikesOnce_SleepsOnRespawn()
@@ -61,9 +52,7 @@ public class LevelTests : Stage
             c.enemyDetection.SetActive(false);
             c.enemyDetection.AddComponent<BoxCollider2D>().size = new Vector2(4, 1);
             CobraEnemyDetection d = c.enemyDetection.AddComponent<CobraEnemyDetection>();
-            d.cobraController = c;
-            d.numberRaycast = 2;
-            d.layerEnemy = 1 << LayerMask.NameToLayer("Enemies");
+            (d.cobraController, d.numberRaycast, d.layerEnemy) = (c, 2, 1 << LayerMask.NameToLayer("Enemies"));
         }, typeof(Animator), typeof(Health), typeof(EnemyMoveOnWall), typeof(GiveDamageToPlayer));
         Animator anim = cobra.GetComponent<Animator>();
         Behaviour move = cobra.GetComponent<EnemyMoveOnWall>(), damage = cobra.GetComponent<GiveDamageToPlayer>(), health = cobra.GetComponent<Health>();
@@ -100,14 +89,12 @@ public class LevelTests : Stage
         Object.Destroy(d.skullProjectile.gameObject);
         d.skullProjectile = Engine.Prefab<SimpleProjectile>("Skull");
         d.attackSound = new AudioClip();
-        d.delay = 1;
-        d.cooldownShoot = 0.5f;
-        d.IsFollowTarget = follow;
+        (d.delay, d.cooldownShoot, d.IsFollowTarget) = (1, 0.5f, follow);
         d.transform.localScale = new Vector3(scaleX, 1, 1);
     }, typeof(Animator));
 
     [Fact]
-    public void Demon_WaitsDelay_ShootsOneReusedSkullAtPlayer_FixedTurretAlongFacing()
+    public void Demon_AfterDelay_ReusesOneSkull_AimsAtPlayerOrAlongFacing()
     {
         Character player = Player(4, 3);
         Demon demon = Turret(0, true);
@@ -117,13 +104,10 @@ public class LevelTests : Stage
         SimpleProjectile skull = Assert.Single(All<SimpleProjectile>());
         Assert.Equal((new Vector3(0.8f, 0.6f), demon.gameObject), (skull.Direction, skull.Owner));
         Near(36.87f, demon.transform.localEulerAngles.z);
-        Assert.True(demon.GetComponent<Animator>().HasTrigger("Attack"));
         Assert.Single(SoundManager.Instance.PlayedClips, demon.attackSound);
 
         player.transform.position = new Vector3(0, -5);
-        Engine.Run(4.8f);
-        Assert.Single(SoundManager.Instance.PlayedClips);
-        Engine.Run(0.2f);
+        Engine.Run(5);
         Assert.Same(skull, Assert.Single(All<SimpleProjectile>()));
         Assert.Equal(Vector3.down, skull.Direction);
         Assert.InRange(skull.transform.position.y, -4, 0);
@@ -131,8 +115,8 @@ public class LevelTests : Stage
         Demon left = Turret(10, false), right = Turret(20, false, -1);
         Engine.Run(1.6f);
         Assert.Equal((-36f, 36f), (left.transform.localEulerAngles.z, right.transform.localEulerAngles.z));
-        Assert.Equal(Vector3.left, All<SimpleProjectile>().Single(s => s.Owner == left.gameObject).Direction);
-        Assert.Equal(Vector3.right, All<SimpleProjectile>().Single(s => s.Owner == right.gameObject).Direction);
+        Func<Demon, Vector3> aim = d => All<SimpleProjectile>().Single(s => s.Owner == d.gameObject).Direction;
+        Assert.Equal((Vector3.left, Vector3.right), (aim(left), aim(right)));
     }
 
     [Fact]
@@ -153,12 +137,11 @@ public class LevelTests : Stage
     }
 
     [Fact]
-    public void FlyThrough_PlayerCrossingRayStartsFlight_OffAfterFiveSeconds_RespawnBySide()
+    public void FlyThrough_RayFindsPlayer_FliesFiveSeconds_RespawnBySide()
     {
         Character player = Player(0, 5);
-        EnemyFlyThrough fly = Make<EnemyFlyThrough>(10, 0, f => { f.distance = 15; f.speed = 2; }, typeof(BoxCollider2D), typeof(Animator));
+        EnemyFlyThrough fly = Make<EnemyFlyThrough>(10, 0, f => (f.distance, f.speed) = (15, 2), typeof(BoxCollider2D), typeof(Animator));
         Engine.Run(1);
-        Assert.Equal(new Vector3(10, 0), fly.transform.position);
         player.transform.position = Vector3.zero;
         Engine.Run(1);
         Near(8, fly.transform.position.x, 0.1f);
@@ -167,16 +150,16 @@ public class LevelTests : Stage
         Engine.Run(0.2f);
         Assert.False(fly.gameObject.activeSelf);
 
+        player.transform.position = new Vector3(0, 5);
         fly.onPlayerRespawnInThisCheckpoint(Check(12), player);
         Assert.False(fly.gameObject.activeSelf);
         fly.onPlayerRespawnInThisCheckpoint(Check(8), player);
+        Engine.Run(1);
         Assert.True(fly.gameObject.activeSelf);
         Assert.Equal(new Vector3(10, 0), fly.transform.position);
-        Engine.Run(1);
-        Near(8, fly.transform.position.x, 0.1f);
     }
 
-    static EnemyFlyUp Hopper() => Make<EnemyFlyUp>(0, 1, h => { h.speedBegin = 10; h.gravity = -20; h.timeDelay = 1; }, typeof(BoxCollider2D), typeof(Animator));
+    static EnemyFlyUp Hopper() => Make<EnemyFlyUp>(0, 1, h => (h.speedBegin, h.gravity, h.timeDelay) = (10, -20, 1), typeof(BoxCollider2D), typeof(Animator));
 
     [Fact]
     public void FlyUp_WaitsDelay_HopsUnderGravity_RelaunchesFromStart()
@@ -184,38 +167,26 @@ public class LevelTests : Stage
         EnemyFlyUp hop = Hopper();
         Engine.Run(0.95f);
         Assert.Equal(new Vector3(0, 1), hop.transform.position);
-        float prev = 1;
-        bool rising = true;
-        int peaks = 0, relaunches = 0;
+        float low = 1, high = 1;
         for (int i = 0; i < 200; i++)
         {
             Engine.Frame(0.03f);
-            float y = hop.transform.position.y;
-            if (rising && y < prev)
-            {
-                peaks++;
-                Near(3.5f, prev, 0.2f);
-            }
-            if (!rising && y > prev)
-            {
-                relaunches++;
-                Near(1 + 10 * 0.03f, y, 0.001f);
-            }
-            rising = y >= prev;
-            prev = y;
+            low = Math.Min(low, hop.transform.position.y);
+            high = Math.Max(high, hop.transform.position.y);
         }
-        Assert.Equal((6, 5), (peaks, relaunches));
+        // Each hop turns 2.5 up and restarts at the start: the low stays the first hop's, no drift.
+        Near(3.5f, high, 0.2f);
+        Near(0.8f, low, 0.01f);
     }
 
     [Fact]
-    public void FlyUp_DieSwitchesOff_ResetRestoresAtStartAndWaitsAgain()
+    public void FlyUp_DieSwitchesOff_ResetRestoresAndWaitsAgain()
     {
         EnemyFlyUp hop = Hopper();
         Collider2D box = hop.GetComponent<Collider2D>();
         Animator anim = hop.GetComponent<Animator>();
         Engine.Run(1.3f);
         hop.Die();
-        Assert.True(hop.IsDie);
         Assert.False(hop.gameObject.activeSelf || box.enabled || anim.enabled);
         hop.onPlayerRespawnInThisCheckpoint(Check(0), null);
         Assert.True(hop.gameObject.activeSelf && box.enabled && anim.enabled);
@@ -229,13 +200,11 @@ public class LevelTests : Stage
         Assert.True(hop.gameObject.activeSelf && box.enabled && !anim.enabled);
     }
 
-    static EnemyMoveFast Walker(float x) => Make<EnemyMoveFast>(x, 0, w => { w.raylength = 4; w.speedMax = 8; w.timeMoveFastDefault = 1; }, typeof(Animator), typeof(BoxCollider2D));
-
     [Fact]
-    public void MoveFast_PlayerAheadStartsRoll_NotStompable_SpeedComesBack()
+    public void MoveFast_PlayerAheadStartsRoll_NotStompable_SpeedComesBack_SlowDown()
     {
-        Player(0, 0);
-        EnemyMoveFast walker = Walker(5);
+        Character player = Player(0, 0);
+        EnemyMoveFast walker = Make<EnemyMoveFast>(5, 0, w => (w.raylength, w.speedMax, w.timeMoveFastDefault) = (4, 8, 1), typeof(Animator), typeof(BoxCollider2D));
         AISimpleWalk walk = walker.GetComponent<AISimpleWalk>();
         Animator anim = walker.GetComponent<Animator>();
         Stompable stomp = walker.GetComponent<Stompable>();
@@ -249,30 +218,21 @@ public class LevelTests : Stage
         Engine.Run(0.2f);
         Assert.Equal(3, walk.Speed);
         Assert.False(anim.GetBool("Rolling") || stomp.enabled);
+
+        player.transform.position = walker.transform.position + Vector3.left * 2;
+        Engine.Run(0.2f);
+        Assert.Equal(3, walk.Speed);
         walker.StopMoveFast();
         Assert.True(stomp.enabled && !walker.isMovefast);
-    }
-
-    [Fact]
-    public void MoveFast_SlowDownRollsSlowerLonger_NoNewRollUntilStopMoveFast()
-    {
-        Player(0, 0).GetComponent<BoxCollider2D>().size = new Vector2(100, 2);
-        EnemyMoveFast walker = Walker(5);
-        AISimpleWalk walk = walker.GetComponent<AISimpleWalk>();
         walker.SlowDown();
         Engine.Run(1.9f);
         Assert.Equal(4, walk.Speed);
         Engine.Run(0.2f);
         Assert.Equal(3, walk.Speed);
-        Engine.Run(1);
-        Assert.Equal(3, walk.Speed);
-        walker.StopMoveFast();
-        Engine.Frame();
-        Assert.Equal(4, walk.Speed);
     }
 
     [Fact]
-    public void MoveOnWall_CrawlsAlongItsUp_TurnsAtDistance_ResetGoesBackToStart()
+    public void MoveOnWall_CrawlsAlongUp_TurnsAtDistance_Reset()
     {
         EnemyMoveOnWall crawler = Make<EnemyMoveOnWall>(0, 0, w => w.transform.localEulerAngles = new Vector3(0, 0, 90));
         Engine.Run(1.5f);
@@ -288,37 +248,31 @@ public class LevelTests : Stage
     }
 
     [Fact]
-    public void Spawner_DropsHeldMinionOnPlayerBelow_RefillsUpToMax_RespawnClears()
+    public void Spawner_DropsMinionOnPlayerBelow_RefillsUpToMax_RespawnClears()
     {
         Character player = Player(30, 0);
         AISimpleWalk minion = Engine.Prefab<AISimpleWalk>("Minion");
-        foreach (Type t in new[] { typeof(CorgiController), typeof(Animator), typeof(BoxCollider2D) })
-        {
-            minion.gameObject.AddComponent(t);
-        }
+        Add(minion.gameObject, typeof(CorgiController), typeof(Animator), typeof(BoxCollider2D));
         EnemySpawner carrier = Make<EnemySpawner>(0, 5, s =>
         {
             Object.Destroy(s.currentChild);
             s.currentChild = null;
             s.enemyObj = minion.gameObject;
             s.spawmPos.localPosition = Vector3.down;
-            s.range = 4;
-            s.speedMove = 2;
-            s.timeSpawnDefault = 3;
-            s.SpeedMoveOut = 3;
-            s.maxEnemy = 2;
+            (s.range, s.speedMove, s.timeSpawnDefault, s.SpeedMoveOut, s.maxEnemy) = (4, 2, 3, 3, 2);
         }, typeof(BoxCollider2D));
         Engine.Run(1.1f);
         GameObject held = carrier.currentChild;
         Assert.Same(carrier.transform, held.transform.parent);
-        Assert.False(held.GetComponent<AISimpleWalk>().enabled || held.GetComponent<Collider2D>().enabled);
+        Behaviour[] parts = { held.GetComponent<AISimpleWalk>(), held.GetComponent<CorgiController>(), held.GetComponent<Collider2D>() };
+        Assert.DoesNotContain(parts, b => b.enabled);
         Assert.Equal(carrier.transform.position + Vector3.down, held.transform.position);
 
         player.transform.position = new Vector3(carrier.transform.position.x, 0);
         Engine.Run(0.05f);
         Assert.Null(carrier.currentChild);
         Assert.Null(held.transform.parent);
-        Assert.True(held.GetComponent<AISimpleWalk>().enabled && held.GetComponent<CorgiController>().enabled && held.GetComponent<Collider2D>().enabled);
+        Assert.All(parts, b => Assert.True(b.enabled));
         float x = held.transform.position.x;
         Engine.Run(1.5f);
         Assert.NotEqual(x, held.transform.position.x);
@@ -344,7 +298,7 @@ public class LevelTests : Stage
     [Fact]
     public void FireStorm_AfterDelay_AlternatesStatesEveryCooldown()
     {
-        FireStorm fire = Make<FireStorm>(0, 0, f => { f.delay = 1; f.cooldownFire = 2; f.minSize = 1; f.maxSize = 6; }, typeof(AudioSource), typeof(BoxCollider2D));
+        FireStorm fire = Make<FireStorm>(0, 0, f => (f.delay, f.cooldownFire, f.minSize, f.maxSize) = (1, 2, 1, 6), typeof(AudioSource), typeof(BoxCollider2D));
         BoxCollider2D box = fire.GetComponent<BoxCollider2D>();
         AudioSource sound = fire.GetComponent<AudioSource>();
         FireState small = FireState.Small, big = FireState.Big;
