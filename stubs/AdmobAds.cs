@@ -19,15 +19,7 @@ public class AdmobAds : MonoBehaviour
     {
         get
         {
-            if (instance == null)
-            {
-                instance = FindObjectOfType<AdmobAds>();
-                if (instance == null)
-                {
-                    instance = new GameObject("AdmobAds").AddComponent<AdmobAds>();
-                }
-            }
-            return instance;
+            return MoreMountains.Tools.SingletonLookup.Get(ref instance);
         }
     }
 

@@ -223,10 +223,7 @@ public static class PhotonNetwork
         {
             return false;
         }
-        room = new Room(roomName, 0);
-        room.players.Add(player);
-        room.masterClient = player;
-        RegionRooms(CloudRegion).Add(room);
+        room = OpenRoom(CloudRegion, roomName, player, 0);
         Callback(b => b.OnJoinedRoom());
         return true;
     }
@@ -262,8 +259,13 @@ public static class PhotonNetwork
     /// </summary>
     public static Room StandInOpenRoom(CloudRegionCode region, string roomName, ExitGames.Client.Photon.Hashtable playerProperties, byte maxPlayers = 0)
     {
+        return OpenRoom(region, roomName, StandInPlayer(playerProperties), maxPlayers);
+    }
+
+    /// <summary>A new room in the region, with its creator in it as master client.</summary>
+    static Room OpenRoom(CloudRegionCode region, string roomName, PhotonPlayer creator, byte maxPlayers)
+    {
         Room opened = new Room(roomName, maxPlayers);
-        PhotonPlayer creator = StandInPlayer(playerProperties);
         opened.players.Add(creator);
         opened.masterClient = creator;
         RegionRooms(region).Add(opened);

@@ -44,7 +44,7 @@ namespace Spine.Unity
         public string initialSkinName;
         public string startingAnimation;
 
-        AnimationState state = new AnimationState();
+        readonly AnimationState state = new AnimationState();
 
         public AnimationState AnimationState
         {
@@ -53,12 +53,6 @@ namespace Spine.Unity
 
         /// <summary>Stand-in: Initialize has built the skeleton since the last Clear.</summary>
         public bool IsValid { get; private set; }
-
-        void Awake()
-        {
-            // A copy made by Instantiate gets its own animation state.
-            state = new AnimationState();
-        }
 
         /// <summary>Drops the built skeleton and empties every track.</summary>
         public void Clear()
