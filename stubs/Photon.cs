@@ -51,10 +51,6 @@ namespace Photon
         public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
         {
         }
-
-        public virtual void OnLeftRoom()
-        {
-        }
     }
 }
 
@@ -76,16 +72,7 @@ public enum CloudRegionCode
 
 public class PhotonPlayer
 {
-    public int ID { get; private set; }
-    public bool IsLocal { get; private set; }
-    public ExitGames.Client.Photon.Hashtable CustomProperties { get; private set; }
-
-    public PhotonPlayer(bool isLocal, int id)
-    {
-        IsLocal = isLocal;
-        ID = id;
-        CustomProperties = new ExitGames.Client.Photon.Hashtable();
-    }
+    public ExitGames.Client.Photon.Hashtable CustomProperties { get; private set; } = new ExitGames.Client.Photon.Hashtable();
 
     public bool IsMasterClient
     {
@@ -100,18 +87,11 @@ public class PhotonPlayer
             CustomProperties[pair.Key] = pair.Value;
         }
     }
-
-    public override string ToString()
-    {
-        return "#" + ID + (IsLocal ? " (local)" : string.Empty);
-    }
 }
 
 public class RoomInfo
 {
     public string Name { get; protected set; }
-    /// <summary>0 means no limit.</summary>
-    public byte MaxPlayers { get; protected set; }
     internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
 
     public int PlayerCount
@@ -124,17 +104,15 @@ public class Room : RoomInfo
 {
     internal PhotonPlayer masterClient;
 
-    internal Room(string name, byte maxPlayers)
+    internal Room(string name)
     {
         Name = name;
-        MaxPlayers = maxPlayers;
     }
 }
 
 public static class PhotonNetwork
 {
     static readonly Dictionary<CloudRegionCode, List<Room>> rooms = new Dictionary<CloudRegionCode, List<Room>>();
-    static int lastPlayerId;
 
     public static bool autoJoinLobby = true;
     public static bool automaticallySyncScene;
@@ -144,7 +122,7 @@ public static class PhotonNetwork
     /// <summary>Stand-in: what GetPing answers, in milliseconds.</summary>
     public static int StandInPing = 50;
 
-    public static PhotonPlayer player { get; private set; } = new PhotonPlayer(true, ++lastPlayerId);
+    public static PhotonPlayer player { get; private set; } = new PhotonPlayer();
     public static bool connected { get; private set; }
     public static CloudRegionCode CloudRegion { get; private set; }
     public static Room room { get; private set; }
@@ -177,7 +155,7 @@ public static class PhotonNetwork
         return true;
     }
 
-    /// <summary>Leaves any room (OnLeftRoom), then calls OnDisconnectedFromPhoton.</summary>
+    /// <summary>Leaves any room, then calls OnDisconnectedFromPhoton.</summary>
     public static void Disconnect()
     {
         if (!connected)
@@ -190,9 +168,9 @@ public static class PhotonNetwork
     }
 
     /// <summary>
-    /// Joins the named room of the connected region and calls OnJoinedRoom. A missing or full room
-    /// calls OnPhotonJoinRoomFailed. Returns false only when the request cannot be sent (not
-    /// connected, or already in a room).
+    /// Joins the named room of the connected region and calls OnJoinedRoom. A missing room calls
+    /// OnPhotonJoinRoomFailed. Returns false only when the request cannot be sent (not connected,
+    /// or already in a room).
     /// </summary>
     public static bool JoinRoom(string roomName)
     {
@@ -201,10 +179,9 @@ public static class PhotonNetwork
             return false;
         }
         Room target = RegionRooms(CloudRegion).FirstOrDefault(r => r.Name == roomName);
-        if (target == null || target.MaxPlayers > 0 && target.PlayerCount >= target.MaxPlayers)
+        if (target == null)
         {
-            string message = target == null ? "Game does not exist" : "Game full";
-            Callback(b => b.OnPhotonJoinRoomFailed(new object[] { target == null ? (short)32758 : (short)32765, message }));
+            Callback(b => b.OnPhotonJoinRoomFailed(new object[] { (short)32758, "Game does not exist" }));
             return true;
         }
         target.players.Add(player);
@@ -223,12 +200,12 @@ public static class PhotonNetwork
         {
             return false;
         }
-        room = OpenRoom(CloudRegion, roomName, player, 0);
+        room = OpenRoom(CloudRegion, roomName, player);
         Callback(b => b.OnJoinedRoom());
         return true;
     }
 
-    /// <summary>Leaves the current room and calls OnLeftRoom. An emptied room is closed.</summary>
+    /// <summary>Leaves the current room. An emptied room is closed.</summary>
     public static bool LeaveRoom()
     {
         if (room == null)
@@ -238,7 +215,6 @@ public static class PhotonNetwork
         Room left = room;
         room = null;
         RemovePlayer(left, player);
-        Callback(b => b.OnLeftRoom());
         return true;
     }
 
@@ -255,17 +231,17 @@ public static class PhotonNetwork
 
     /// <summary>
     /// Stand-in: another player opens a room in the region, with the given player properties. That
-    /// player is the room's master client. maxPlayers 0 means no limit.
+    /// player is the room's master client.
     /// </summary>
-    public static Room StandInOpenRoom(CloudRegionCode region, string roomName, ExitGames.Client.Photon.Hashtable playerProperties, byte maxPlayers = 0)
+    public static Room StandInOpenRoom(CloudRegionCode region, string roomName, ExitGames.Client.Photon.Hashtable playerProperties)
     {
-        return OpenRoom(region, roomName, StandInPlayer(playerProperties), maxPlayers);
+        return OpenRoom(region, roomName, StandInPlayer(playerProperties));
     }
 
     /// <summary>A new room in the region, with its creator in it as master client.</summary>
-    static Room OpenRoom(CloudRegionCode region, string roomName, PhotonPlayer creator, byte maxPlayers)
+    static Room OpenRoom(CloudRegionCode region, string roomName, PhotonPlayer creator)
     {
-        Room opened = new Room(roomName, maxPlayers);
+        Room opened = new Room(roomName);
         opened.players.Add(creator);
         opened.masterClient = creator;
         RegionRooms(region).Add(opened);
@@ -292,8 +268,7 @@ public static class PhotonNetwork
     public static void StandInReset()
     {
         rooms.Clear();
-        lastPlayerId = 0;
-        player = new PhotonPlayer(true, ++lastPlayerId);
+        player = new PhotonPlayer();
         connected = false;
         CloudRegion = CloudRegionCode.eu;
         room = null;
@@ -305,7 +280,7 @@ public static class PhotonNetwork
 
     static PhotonPlayer StandInPlayer(ExitGames.Client.Photon.Hashtable playerProperties)
     {
-        PhotonPlayer other = new PhotonPlayer(false, ++lastPlayerId);
+        PhotonPlayer other = new PhotonPlayer();
         if (playerProperties != null)
         {
             other.SetCustomProperties(playerProperties);

@@ -51,27 +51,18 @@ namespace Spine.Unity
             get { return state; }
         }
 
-        /// <summary>Stand-in: Initialize has built the skeleton since the last Clear.</summary>
-        public bool IsValid { get; private set; }
-
         /// <summary>Drops the built skeleton and empties every track.</summary>
         public void Clear()
         {
-            IsValid = false;
             state.ClearTracks();
         }
 
         /// <summary>
-        /// Builds the skeleton unless it is built and overwrite is false, then puts a looping
-        /// startingAnimation, when there is one, on track 0. Other tracks keep their animations.
+        /// Builds the skeleton, then puts a looping startingAnimation, when there is one, on track
+        /// 0. Other tracks keep their animations.
         /// </summary>
         public void Initialize(bool overwrite)
         {
-            if (IsValid && !overwrite)
-            {
-                return;
-            }
-            IsValid = true;
             if (!string.IsNullOrEmpty(startingAnimation))
             {
                 state.SetAnimation(0, startingAnimation, true);

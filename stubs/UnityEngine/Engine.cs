@@ -25,7 +25,7 @@ namespace UnityEngine
             }
             objects.Clear();
             pendingDestroy.Clear();
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = fixedTime = 0;
+            Time.time = Time.deltaTime = Time.unscaledDeltaTime = fixedTime = 0;
             Time.timeScale = 1;
             Time.frameCount = 0;
             PlayerPrefs.DeleteAll();
@@ -48,7 +48,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.unscaledDeltaTime = dt;
-            Time.unscaledTime += dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             foreach (MonoBehaviour b in Running().Where(b => !b.started).ToList())
@@ -287,7 +286,6 @@ namespace UnityEngine
                 GameObject copy = new GameObject(g == source ? g.name + "(Clone)" : g.name);
                 copy.inScene = false;
                 copy.layer = g.layer;
-                copy.tag = g.tag;
                 copy.SetActive(g.activeSelf);
                 map[g] = copy;
                 map[g.transform] = copy.transform;

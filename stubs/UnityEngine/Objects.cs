@@ -76,7 +76,6 @@ namespace UnityEngine
         internal bool inScene = true;
         bool active = true;
         public int layer;
-        public string tag = "Untagged";
         public Transform transform { get; private set; }
 
         public GameObject gameObject
@@ -165,16 +164,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentsInChildren<T>().FirstOrDefault();
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return Engine.Tree(this).SelectMany(g => g.components.Where(c => !c.destroyed).OfType<T>()).ToArray();
-        }
     }
 
     public class Component : Object
@@ -186,34 +175,14 @@ namespace UnityEngine
             get { return gameObject.transform; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
         public T GetComponentInParent<T>()
         {
             return gameObject.GetComponentInParent<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return gameObject.GetComponentInChildren<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return gameObject.GetComponentsInChildren<T>();
         }
     }
 
@@ -237,11 +206,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return isEnabled && gameObject.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -263,15 +227,6 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null)
-            {
-                coroutine.done = true;
-                coroutines.Remove(coroutine);
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine coroutine in coroutines)
@@ -280,14 +235,9 @@ namespace UnityEngine
             }
             coroutines.Clear();
         }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -304,7 +254,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return parentTransform == null ? localEulerAngles : parentTransform.eulerAngles + localEulerAngles; }
-            set { localEulerAngles = parentTransform == null ? value : value - parentTransform.eulerAngles; }
         }
 
         /// <summary>The x axis turned by the z angle.</summary>
@@ -351,26 +300,6 @@ namespace UnityEngine
             {
                 position = world;
             }
-        }
-
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
-        public Transform Find(string childName)
-        {
-            return children.FirstOrDefault(c => c.name == childName);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return children.ToList().GetEnumerator();
         }
     }
 

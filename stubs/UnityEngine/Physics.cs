@@ -17,17 +17,11 @@ namespace UnityEngine
         {
             return Array.IndexOf(names, layerName);
         }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            return layerNames.Aggregate(0, (mask, n) => mask | 1 << NameToLayer(n));
-        }
     }
 
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
     }
 
     public class BoxCollider2D : Collider2D
@@ -37,8 +31,6 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity;
-        public float gravityScale = 1;
     }
 
     public struct RaycastHit2D

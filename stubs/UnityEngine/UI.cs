@@ -4,22 +4,10 @@ using System;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public delegate void UnityAction<T0>(T0 arg0);
 
     public abstract class UnityEventBase
     {
-    }
-
-    public class UnityEvent : UnityEventBase
-    {
-        event UnityAction listeners;
-
-        public void AddListener(UnityAction call) { listeners += call; }
-        public void RemoveListener(UnityAction call) { listeners -= call; }
-        public void RemoveAllListeners() { listeners = null; }
-        public void Invoke() { listeners?.Invoke(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
@@ -27,8 +15,6 @@ namespace UnityEngine.Events
         event UnityAction<T0> listeners;
 
         public void AddListener(UnityAction<T0> call) { listeners += call; }
-        public void RemoveListener(UnityAction<T0> call) { listeners -= call; }
-        public void RemoveAllListeners() { listeners = null; }
         public void Invoke(T0 arg0) { listeners?.Invoke(arg0); }
     }
 }
@@ -50,17 +36,11 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
     }
 
     public class Selectable : Behaviour
     {
         public bool interactable = true;
-    }
-
-    public class Button : Selectable
-    {
-        public UnityEvent onClick = new UnityEvent();
     }
 
     public class InputField : Selectable
