@@ -50,7 +50,7 @@ public class MatchTests : Stage
         Assert.Equal("50 ms", g.textPING.text);
         Assert.Equal(2, Ping(g, 200));
 
-        Engine.Build<OL_GameController>();
+        C.battleFee = 100; L.AddGolds(300); Engine.Build<OL_GameController>(); Engine.Frame();
         PhotonNetwork.ConnectToRegion(CloudRegionCode.eu, "1");
         PhotonNetwork.StandInOpenRoom(CloudRegionCode.eu, "r", null);
         PhotonNetwork.JoinRoom("r"); C.indexMatch = 4;
@@ -60,6 +60,7 @@ public class MatchTests : Stage
         Assert.Equal(("ONL_QUIT", 0, 1), (C.REASON_ADMOB, C.indexMatch, Ads));
         Assert.Contains(new LoggedEvent("ONLINE_MODE", "ad", "show"), FirebaseAnalytics.StandInEvents);
         Assert.Equal(("Contra_MainMenu", null), (LoadingSceneManager.SceneToLoad, PhotonNetwork.room));
+        Assert.Equal((200, 1, -15), (L.GetGolds(), L.PvpLose, L.numberMedal));
     }
 
     [Fact]
@@ -83,7 +84,7 @@ public class MatchTests : Stage
     {
         C.idOnlineMode = mode; C.pvpPlayerName = "ann"; C.pvpOpponentName = "bob";
         C.pvpHeroId = 1; C.pvpWeaponID = 3; C.pvpOpponentHeroId = 0; C.pvpOpponentWeaponId = 2;
-        C.pvpPlayerAvatar = new Sprite(); C.pvpOpponentAvatar = new Sprite();
+        C.pvpPlayerAvatar = new Sprite(); C.pvpOpponentAvatar = new Sprite(); C.battleFee = 0;
         var p = Engine.Build<OL_PanelEndGame>(null, false);
         p.dataAssets = new[] { new SkeletonDataAsset(), new SkeletonDataAsset() };
         p.spriteModes = p.spriteCubes = S(3);
@@ -93,9 +94,10 @@ public class MatchTests : Stage
         return p;
     }
 
-    static void Set(OL_PanelEndGame p, int r, float t) => p.Setup(r, false, false, 0, r, false, false, 0, t);
+    // The match scene starts (OL_GameController's Start books the loss and takes the fee), then ends.
+    static void Match() { Engine.Build<OL_GameController>(); Engine.Frame(); }
 
-    static void Med() { L.PvpLose = 1; L.numberMedal = 100; L.highestMedal = 120; }
+    static void Set(OL_PanelEndGame p, int r, float t) { Match(); p.Setup(r, false, false, 0, r, false, false, 0, t); }
 
     static OL_PanelEndGame Count(int mode, int r, int o, int score, float t = 30)
     {
@@ -108,10 +110,10 @@ public class MatchTests : Stage
     [Fact]
     public void EndGame_BooksShowsCountsRewardsAndGoesToMenu()
     {
-        var p = End(0); Med();
-        C.canShowCommnent = false; C.numberMatchShowAd = 2;
-        p.Setup(1, false, false, 300, -1, true, false, 200, 125.7f);
-        Assert.Equal((1, 0, 145, 145), (L.PvpWin, L.PvpLose, L.numberMedal, L.highestMedal));
+        var p = End(0); L.numberMedal = 100; L.highestMedal = 120;
+        C.canShowCommnent = false; C.numberMatchShowAd = 2; C.battleFee = 50;
+        Match(); p.Setup(1, false, false, 300, -1, true, false, 200, 125.7f);
+        Assert.Equal((1, 0, 130, 130), (L.PvpWin, L.PvpLose, L.numberMedal, L.highestMedal));
         Assert.Equal(("02:05", p.spriteCubes[2], "Win", true), (p.textTime.text, p.imageCoopCubes[0].sprite, p.animator.currentState, C.canShowCommnent));
         Assert.Equal(p.soundWin, SoundManager.Instance.PlayedClips.Single());
 
@@ -129,7 +131,7 @@ public class MatchTests : Stage
         Assert.Equal((false, true), (p.textPlayerDead.activeSelf, p.textOpponentDead.activeSelf));
         Engine.Run(3.5f);
         Assert.Equal(("0300", "0200", true), (p.textPlayerScore.text, p.textOpponentScore.text, p.buttonClose.activeSelf));
-        Assert.Equal((200, 1, "+ 200", "+ 30"), (L.GetGolds(), coins, p.textRewardPlayer.text, p.textPlayerMedal.text));
+        Assert.Equal((150, 1, "+ 200", "+ 30"), (L.GetGolds(), coins, p.textRewardPlayer.text, p.textPlayerMedal.text));
         Assert.False(p.buttonFreeCoin.activeSelf);
 
         p.GoToMenu();
@@ -137,30 +139,31 @@ public class MatchTests : Stage
     }
 
     [Fact]
-    public void Setup_BooksEachModeAndResult_TimeAndTier()
+    public void MatchStartAndSetup_BookEachModeAndResult_TimeAndTier()
     {
-        var p = End(0); Med();
+        var p = End(0); L.numberMedal = 100; L.highestMedal = 120;
         Set(p, 0, 60);
-        Assert.Equal((0, 0, 115, 120, "Draw"), (L.PvpWin, L.PvpLose, L.numberMedal, L.highestMedal, p.animator.currentState));
+        Assert.Equal((0, 0, 100, 120, "Draw"), (L.PvpWin, L.PvpLose, L.numberMedal, L.highestMedal, p.animator.currentState));
         Assert.Equal(("01:00", p.spriteCubes[0]), (p.textTime.text, p.imageCoopCubes[0].sprite));
         Assert.Empty(SoundManager.Instance.PlayedClips);
-        L.numberMedal = -5; Set(p, -1, 61);
-        Assert.Equal((0, 0, 0, "Lose"), (L.PvpWin, L.PvpLose, L.numberMedal, p.animator.currentState));
+        L.numberMedal = 10; Set(p, -1, 61);
+        Assert.Equal((0, 1, 0, "Lose"), (L.PvpWin, L.PvpLose, L.numberMedal, p.animator.currentState));
         Assert.Equal(new[] { p.soundLose }, SoundManager.Instance.PlayedClips);
         Assert.Same(p.spriteCubes[1], p.imageCoopCubes[0].sprite);
         Set(p, 0, 106); Set(p, 0, -3);
         Assert.Equal(("00:00", p.spriteCubes[2]), (p.textTime.text, p.imageCoopCubes[0].sprite));
 
-        C.idOnlineMode = L.CoopLose = 1;
-        Set(p, 1, 95.6f); Set(p, -1, 40);
-        Assert.Equal((1, 0), (L.CoopWin, L.CoopLose));
+        C.idOnlineMode = 1;
+        Set(p, 1, 95.6f); Set(p, 0, 9); Set(p, -1, 40);
+        Assert.Equal((1, 1), (L.CoopWin, L.CoopLose));
         Assert.Equal(new[] { "Win:95", "Lose:40" }, FirebaseAnalytics.StandInEvents.Select(e => e.Value));
 
         C.idOnlineMode = 2; C.idChallenge = 7;
-        OL_ChallengeDataController.SaveData(new ChallengeData { id = 7, numberLose = 2 });
-        foreach (int r in new[] { 1, -1, 0 }) Set(p, r, 9);
+        foreach (int r in new[] { 1, -1, 0, -1 }) Set(p, r, 9);
         var c = OL_ChallengeDataController.GetChallengeData(7);
-        Assert.Equal((1, 0), (c.numberWin, c.numberLose));
+        Assert.Equal((1, 2), (c.numberWin, c.numberLose));
+        p.GoToMenu();
+        Assert.Equal((true, false), (C.isShowChallengeMode, C.isShowOnline));
     }
 
     [Fact]
