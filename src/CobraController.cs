@@ -23,10 +23,8 @@ public class CobraController : MonoBehaviour, IPlayerRespawnListener
         GetComponent<EnemyMoveOnWall>().enabled = false;
         GetComponent<GiveDamageToPlayer>().enabled = false;
         attackBox.SetActive(false);
-        // Turning the detection object off and then on runs its disable and enable callbacks
-        // again, and leaves it active after the respawn.
+        // The detection stays off while the snake sleeps; EnableCobra turns it on when it wakes.
         enemyDetection.SetActive(false);
-        enemyDetection.SetActive(true);
 
         GetComponent<EnemyMoveOnWall>().Reset();
     }

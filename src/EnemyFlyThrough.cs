@@ -111,6 +111,7 @@ public class EnemyFlyThrough : BaseMonster, IPlayerRespawnListener
         timeFly = 0;
         transform.position = _originPosition;
         transform.localScale = _originScale;
+        _collider2D.enabled = true;
         gameObject.SetActive(true);
         // The animator runs again only if the enemy is inside the camera view when it is reset.
         if (isVisible())

@@ -43,10 +43,10 @@ public class OL_PanelEndSeason : MonoBehaviour
 
         int reward = Context.rankReward[indexRank];
         // Splits the rank reward into cubes. Example: 1400 gives 2 epic, (1400 % 500) / 300 = 1
-        // rare, and (1400 % 300) / 100 = 2 normal.
+        // rare, and (1400 % 500 % 300) / 100 = 1 normal.
         int epic = reward / 500;
         int rare = (reward % 500) / 300;
-        int normal = (reward % 300) / 100;
+        int normal = (reward % 500 % 300) / 100;
 
         textCubeNormal.text = normal + string.Empty;
         textCubeRare.text = rare + string.Empty;

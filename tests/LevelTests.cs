@@ -77,11 +77,14 @@ public class LevelTests : Stage
         Assert.False(cobra.attackBox.activeSelf || cobra.isAttack || !move.enabled);
 
         Engine.Run(0.5f);
+        cobra.EndAttack();
         Check(0).SpawnPlayer(player);
-        Assert.False(cobra.isActive || move.enabled || damage.enabled || health.enabled || cobra.attackBox.activeSelf);
+        Engine.Frame();
+        Assert.False(cobra.isActive || cobra.isAttack || cobra.enemyDetection.activeSelf || move.enabled || damage.enabled || health.enabled || cobra.attackBox.activeSelf);
         Assert.Equal(new Vector3(-1, 0), cobra.transform.position);
         cobra.OnTriggerEnter2D(player.GetComponent<BoxCollider2D>());
-        Assert.True(cobra.isActive);
+        Engine.Run(0.25f);
+        Assert.True(cobra.isActive && cobra.isAttack);
     }
 
     static Demon Turret(float x, bool follow, float scaleX = 1) => Make<Demon>(x, 0, d =>
@@ -157,6 +160,9 @@ public class LevelTests : Stage
         Engine.Run(1);
         Assert.True(fly.gameObject.activeSelf);
         Assert.Equal(new Vector3(10, 0), fly.transform.position);
+        fly.Die();
+        fly.onPlayerRespawnInThisCheckpoint(Check(8), player);
+        Assert.True(fly.GetComponent<Collider2D>().enabled);
     }
 
     static EnemyFlyUp Hopper() => Make<EnemyFlyUp>(0, 1, h => (h.speedBegin, h.gravity, h.timeDelay) = (10, -20, 1), typeof(BoxCollider2D), typeof(Animator));

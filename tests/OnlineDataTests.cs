@@ -159,8 +159,8 @@ public class OnlineDataTests : Stage
         });
         Engine.Frame();
         Assert.True(Context.IsDisableEscape);
-        Assert.Equal(new[] { "1200", "R4", "2", "1", "2" }, new[] { p.textMedal, p.textRank, p.textCubeEpic, p.textCubeRare, p.textCubeNormal }.Select(t => t.text));
-        Assert.Equal(new[] { 7, 1, 2 }, new[] { 2, 3, 4 }.Select(LWDataManager.GetNumberCube));
+        Assert.Equal(new[] { "1200", "R4", "2", "1", "1" }, new[] { p.textMedal, p.textRank, p.textCubeEpic, p.textCubeRare, p.textCubeNormal }.Select(t => t.text));
+        Assert.Equal(new[] { 6, 1, 2 }, new[] { 2, 3, 4 }.Select(LWDataManager.GetNumberCube));
         Assert.Equal((0, 0), (LWDataManager.numberMedal, Context.currentRank));
         p.Claim();
         Assert.False(parent.activeSelf);
