@@ -1,8 +1,10 @@
 // Stand-in for the Facebook SDK for Unity (sign-in and Graph API): own code written from what the
-// game calls, not the real library. There is no Facebook: one stand-in user signs in, and every
-// callback runs at once, inside the call.
+// game calls, not the real library. There is no Facebook: one stand-in user signs in. Init finishes
+// on the engine's next frame, as the SDK's finishes after the call; every other callback runs at
+// once, inside the call.
 using System.Collections.Generic;
 using System.Text.Json;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -55,6 +57,22 @@ namespace Facebook.Unity
         public AccessToken AccessToken { get; set; }
     }
 
+    /// <summary>Finishes FB.Init when the engine starts it, on the next frame.</summary>
+    class StandInInit : MonoBehaviour
+    {
+        internal InitDelegate onInitComplete;
+
+        void Start()
+        {
+            FB.IsInitialized = true;
+            if (onInitComplete != null)
+            {
+                onInitComplete();
+            }
+            Destroy(gameObject);
+        }
+    }
+
     public static class FB
     {
         /// <summary>Stand-in: the id of the user who signs in.</summary>
@@ -62,7 +80,7 @@ namespace Facebook.Unity
         /// <summary>Stand-in: the name of the user who signs in.</summary>
         public static string StandInUserName = "Stand-in User";
 
-        public static bool IsInitialized { get; private set; }
+        public static bool IsInitialized { get; internal set; }
 
         public static bool IsLoggedIn
         {
@@ -71,11 +89,7 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete = null)
         {
-            IsInitialized = true;
-            if (onInitComplete != null)
-            {
-                onInitComplete();
-            }
+            new GameObject("FB.Init").AddComponent<StandInInit>().onInitComplete = onInitComplete;
         }
 
         /// <summary>Signs the stand-in user in; fails with an error before Init.</summary>
@@ -131,6 +145,12 @@ namespace Facebook.Unity
             {
                 callback(result);
             }
+        }
+
+        /// <summary>Stand-in: the app starts again: not initialized, a signed-in user stays signed in.</summary>
+        public static void StandInRestart()
+        {
+            IsInitialized = false;
         }
 
         /// <summary>Stand-in: not initialized, signed out, the default user.</summary>

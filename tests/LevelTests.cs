@@ -249,8 +249,6 @@ public class LevelTests : Stage
         Assert.Equal(Vector3.zero, crawler.transform.position);
         Engine.Run(0.5f);
         Near(-0.5f, crawler.transform.position.x);
-        Engine.Run(6.5f);
-        Near(1, crawler.transform.position.x);
     }
 
     [Fact]

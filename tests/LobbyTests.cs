@@ -160,11 +160,12 @@ public class LobbyTests : Stage
     }
 
     [Fact]
-    public void Lobby_SignIn_StoresProfile_BonusOnce_FailedAvatarKeepsSprite_SignOut()
+    public void Lobby_SignIn_StoresProfile_BonusOnce_FailedAvatarKeepsSprite_SignOut_RestartRefreshes()
     {
         Context.isGetAvatarFB = false;
         OL_PanelLobby l = Lobby(0);
         Sprite own = l.avatar.sprite;
+        Engine.Frame();
         l.LoginFB();
         Assert.Equal(("1000", "https://graph.facebook.com/1000/picture?type=square"), (LWDataManager.FBId, LWDataManager.AvatarLink));
         Assert.Equal(("Stand-in User", "Stand-in User", "Stand-in User"), (LWDataManager.PlayerName, l.playerName.text, Context.pvpPlayerName));
@@ -181,6 +182,19 @@ public class LobbyTests : Stage
         l.LoginFB();
         Assert.Equal(500, LWDataManager.GetGolds());
         Assert.Null(Msg());
+
+        // Restarted signed in: online the sign-in refresh runs, offline the cached picture shows.
+        FB.StandInRestart();
+        l = Lobby(0);
+        FB.StandInUserName = "Eve";
+        Engine.Frame();
+        Assert.Equal("Eve", l.playerName.text);
+        System.IO.File.WriteAllBytes(Application.persistentDataPath + "/1000", new byte[1]);
+        Application.internetReachability = NetworkReachability.NotReachable;
+        FB.StandInRestart();
+        l = Lobby(0);
+        Engine.Run(0.05f);
+        Assert.True(Context.isGetAvatarFB && l.avatar.sprite == Context.avatarFB);
     }
 
     [Fact]

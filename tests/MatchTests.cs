@@ -50,7 +50,7 @@ public class MatchTests : Stage
         Assert.Equal("50 ms", g.textPING.text);
         Assert.Equal(2, Ping(g, 200));
 
-        C.battleFee = 100; L.AddGolds(300); Engine.Build<OL_GameController>(); Engine.Frame();
+        C.battleFee = 100; L.AddGolds(300); Match();
         PhotonNetwork.ConnectToRegion(CloudRegionCode.eu, "1");
         PhotonNetwork.StandInOpenRoom(CloudRegionCode.eu, "r", null);
         PhotonNetwork.JoinRoom("r"); C.indexMatch = 4;
@@ -94,7 +94,7 @@ public class MatchTests : Stage
         return p;
     }
 
-    // The match scene starts (OL_GameController's Start books the loss and takes the fee), then ends.
+    // The match starts (OL_GameController.Start), then ends.
     static void Match() { Engine.Build<OL_GameController>(); Engine.Frame(); }
 
     static void Set(OL_PanelEndGame p, int r, float t) { Match(); p.Setup(r, false, false, 0, r, false, false, 0, t); }

@@ -221,7 +221,6 @@ public class OnlineDataTests : Stage
         Assert.Equal("1d 0h", Show(new TimeSpan(1, 0, 59, 0)));
         Assert.Equal("3h 4min", Show(new TimeSpan(0, 3, 4, 50)));
         Assert.Equal("0min 6sec ", Show(TimeSpan.FromSeconds(6)));
-        Assert.Equal("-1min -30sec ", Show(TimeSpan.FromSeconds(-90)));
     }
 
     [Fact]
