@@ -21,8 +21,10 @@ public class Demon : BaseMonster, IPlayerRespawnListener
     Animator _animator;
     public AudioClip attackSound;
     SimpleProjectile projectile;
+    float _cooldownShoot;
     void Start()
     {
+        _cooldownShoot = cooldownShoot;
         _animator = GetComponent<Animator>();
         if (isRight)
         {
@@ -94,9 +96,8 @@ public class Demon : BaseMonster, IPlayerRespawnListener
                 direction = (Vector3)(PersistentSingleton<GameManager>.Instance.Player.transform.position - transform.position).normalized;
             }
             projectile.Initialize(gameObject, direction, Vector3.zero);
-            // The cooldown restarts at a fixed 5 seconds. The inspector value only times the first
-            // shot after delay.
-            cooldownShoot = 5;
+            // The cooldown restarts at the inspector value.
+            cooldownShoot = _cooldownShoot;
         }
     }
 

@@ -106,6 +106,8 @@ public class EnemyFlyThrough : BaseMonster, IPlayerRespawnListener
 
     public override void Reset()
     {
+        // Stops a falling corpse still on its way down.
+        StopAllCoroutines();
         IsDie = false;
         isAttack = false;
         timeFly = 0;

@@ -28,6 +28,7 @@ public class FireStorm : MonoBehaviour
     public ParticleSystem FireBack;
     private AudioSource _soundFire;
     private BoxCollider2D _collider2D;
+    private Coroutine _fireAttack;
 
     public float minSize;
     public float maxSize;
@@ -81,23 +82,29 @@ public class FireStorm : MonoBehaviour
         // state.
         switch (fireState)
         {
-            case FireState.Small:
+            case FireState.Big:
                 FireFront.startSize = fireSizeBigFront;
                 FireFront.startSpeed = fireSpeedBigFront;
                 FireBack.startSize = fireSizeBigBack;
                 FireBack.startSpeed = fireSpeedBigBack;
-                StartCoroutine(FireAttack(_collider2D, maxSize / 2, 3));
+                // One growth per Big phase, stopped when the phase ends.
+                if (_fireAttack == null)
+                {
+                    _fireAttack = StartCoroutine(FireAttack(_collider2D, maxSize / 2, 3));
+                }
                 // Once the box has grown to maxSize/2, an offset of maxSize/4 keeps its bottom
                 // edge at the trap origin. For example, maxSize 6 gives height 3 and offset 1.5.
                 _collider2D.offset = new Vector2(0, maxSize / 4);
                 _soundFire.volume = 1f;
                 if (cooldown < 0)
                 {
-                    fireState = FireState.Big;
+                    StopCoroutine(_fireAttack);
+                    _fireAttack = null;
+                    fireState = FireState.Small;
                     cooldown = cooldownFire;
                 }
                 break;
-            case FireState.Big:
+            case FireState.Small:
                 FireFront.startSize = fireSizeSmallFront;
                 FireFront.startSpeed = fireSpeedSmallFront;
                 FireBack.startSize = fireSizeSmallBack;
@@ -108,7 +115,7 @@ public class FireStorm : MonoBehaviour
                 _collider2D.offset = Vector2.zero;
                 if (cooldown < 0)
                 {
-                    fireState = FireState.Small;
+                    fireState = FireState.Big;
                     cooldown = cooldownFire;
                 }
                 break;

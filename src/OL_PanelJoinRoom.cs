@@ -194,6 +194,8 @@ public class OL_PanelJoinRoom : Photon.PunBehaviour {
 			}
 		} else {
 			Context.Confirm.AddOkMessage("No connection!\nCheck your network and try again",null,null,"OK");
+			isConnect = false;
+			isClickJoin = false;
 		}
 	}
 

@@ -257,9 +257,9 @@ public class OL_PanelLobby : MonoBehaviour {
         int rankCurrent = 0;
         for (int i = 0; i < Context.medalRank.Length; i++)
         {
-            // Strict comparison with thresholds assumed ascending: with medalRank {0, 100, 300},
-            // 100 medals stays at rank 0 and 101 gives rank 1, while 0 medals stays at rank 0.
-            if (medal > Context.medalRank[i])
+            // Thresholds assumed ascending: with medalRank {0, 100, 300}, 100 medals gives rank 1
+            // and 101 gives rank 1 too, while 0 medals stays at rank 0.
+            if (medal >= Context.medalRank[i])
             {
                 rankCurrent = i;
             }
@@ -326,7 +326,11 @@ public class OL_PanelLobby : MonoBehaviour {
 	}
 
 	private void OnGetInfo(IResult result){
-		// The name from the social profile overwrites the locally chosen player name.
+		// The name from the social profile overwrites the locally chosen player name; a failed
+		// request leaves it.
+		if (!string.IsNullOrEmpty (result.Error)) {
+			return;
+		}
 		var dict = SimpleJSON.JSON.Parse (result.RawResult);
 		string id = (string)dict ["id"];
 		string name = (string)dict ["name"];
@@ -352,6 +356,7 @@ public class OL_PanelLobby : MonoBehaviour {
 				avatarInfo.sprite = Context.avatarFB;
 			}
 		}
+		www.Dispose ();
 	}
 
 	public void OnClickJoinRoom(){

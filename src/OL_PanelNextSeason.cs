@@ -39,7 +39,7 @@ public class OL_PanelNextSeason : MonoBehaviour {
 
 		int rank = 0;
 		for (int i = 0; i < Context.medalRank.Length; i++) {
-			if (medal > Context.medalRank [i]) {
+			if (medal >= Context.medalRank [i]) {
 				rank = i;
 			}
 		}

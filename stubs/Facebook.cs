@@ -119,7 +119,7 @@ namespace Facebook.Unity
 
         /// <summary>
         /// Answers "/me..." queries for the signed-in user with JSON holding its id and name; any
-        /// other query, or no user signed in, gets an error.
+        /// other query, no user signed in or no network gets an error.
         /// </summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
         {
@@ -127,6 +127,10 @@ namespace Facebook.Unity
             if (!IsLoggedIn)
             {
                 result.Error = "No user is signed in";
+            }
+            else if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                result.Error = "No network";
             }
             else if (!query.StartsWith("/me"))
             {

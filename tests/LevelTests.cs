@@ -126,7 +126,7 @@ public class LevelTests : Stage
     public void Demon_PlaysSoundOnlyInsideCameraView()
     {
         Turret(9, false);
-        foreach ((float size, float y, int heard) in new[] { (5f, 0f, 0), (6f, 0f, 1), (6f, 7f, 1) })
+        foreach ((float size, float y, int heard) in new[] { (5f, 0f, 0), (6f, 0f, 10), (6f, 7f, 10) })
         {
             cam.orthographicSize = size;
             cam.transform.position = new Vector3(0, y);
@@ -136,7 +136,7 @@ public class LevelTests : Stage
         cam.transform.position = new Vector3(9, 0);
         Object.Destroy(cam.gameObject);
         Engine.Run(5);
-        Assert.Single(SoundManager.Instance.PlayedClips);
+        Assert.Equal(10, SoundManager.Instance.PlayedClips.Count);
     }
 
     [Fact]
@@ -306,12 +306,13 @@ public class LevelTests : Stage
         BoxCollider2D box = fire.GetComponent<BoxCollider2D>();
         AudioSource sound = fire.GetComponent<AudioSource>();
         FireState small = FireState.Small, big = FireState.Big;
-        foreach ((float wait, FireState state, bool high) in new[] { (0.9f, small, false), (0.6f, small, true), (1.4f, small, true), (0.2f, big, false), (1.8f, big, false), (0.4f, small, true) })
+        foreach ((float wait, FireState state, float low, float top) in new[] { (0.9f, small, 1, 1f), (2f, small, 1, 1), (0.3f, big, 1, 1.5f), (0.4f, big, 3, 3.2f), (1.3f, big, 3, 3.2f), (0.4f, small, 1, 1) })
         {
             Engine.Run(wait);
+            bool high = state == big;
             float f = high ? 1.5f : 0.5f;
             Assert.Equal((state, high ? 1 : 0.5f, high ? 1.5f : 0, f, f), (fire.fireState, sound.volume, box.offset.y, fire.FireFront.startSize, fire.FireBack.startSize));
-            Assert.InRange(box.size.y, high ? 3 : 1, high ? 3.5f : 1);
+            Assert.InRange(box.size.y, low, top);
         }
     }
 }

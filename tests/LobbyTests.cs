@@ -195,6 +195,8 @@ public class LobbyTests : Stage
         l = Lobby(0);
         Engine.Run(0.05f);
         Assert.True(Context.isGetAvatarFB && l.avatar.sprite == Context.avatarFB);
+        l.LoginFB();
+        Assert.Equal("EVE", l.playerName.text);
     }
 
     [Fact]
@@ -234,7 +236,7 @@ public class LobbyTests : Stage
     }
 
     [Fact]
-    public void JoinRoom_BadCodes_ConnectAndJoinFailures_NoNetworkThenClickWatchdog()
+    public void JoinRoom_BadCodes_ConnectAndJoinFailures_NoNetworkNoWatchdog()
     {
         OL_PanelJoinRoom j = Join();
         Text t = j.panelRoomNotFound.GetComponent<Text>();
@@ -272,12 +274,8 @@ public class LobbyTests : Stage
         j.gameObject.SetActive(true);
         j.Connect();
         Assert.Equal("No connection!\nCheck your network and try again", Msg());
-        Engine.Run(29.9f);
+        Engine.Run(31);
         Assert.Empty(FirebaseAnalytics.StandInEvents);
-        Engine.Run(0.2f);
-        Assert.True(j.panelRoomNotFound.activeSelf);
-        Assert.Equal("Room not found", t.text);
-        Assert.True(Logged("ONLINE_MODE", "Disconnect:Cannot find room to join"));
     }
 
     [Fact]
@@ -308,11 +306,11 @@ public class LobbyTests : Stage
         }
         Assert.False(l.panelRewardSeason.activeSelf);
 
-        LWDataManager.numberMedal = 600;
+        LWDataManager.numberMedal = 599;
         Reopen(l);
         Assert.False(l.panelRewardSeason.activeSelf);
         Assert.True(l.panelFreeItem.activeSelf);
-        LWDataManager.numberMedal = 601;
+        LWDataManager.numberMedal = 600;
         Reopen(l);
         Engine.Run(1.2f);
         Assert.Equal(600, Cards().Single().numberCoin);

@@ -224,7 +224,7 @@ public class OnlineDataTests : Stage
     }
 
     [Fact]
-    public void Rank_StrictlyAboveThreshold()
+    public void Rank_AtOrAboveThreshold()
     {
         var p = Make<OL_PanelNextSeason>(c => { c.spriteRanks = Sprites(6); c.ranks = R; });
         int Rank(int medals)
@@ -234,7 +234,7 @@ public class OnlineDataTests : Stage
             p.gameObject.SetActive(true);
             return Context.currentRank;
         }
-        Assert.Equal(new[] { 0, 0, 1, 4, 5 }, new[] { 0, 100, 101, 1500, 1501 }.Select(Rank));
+        Assert.Equal(new[] { 0, 0, 1, 4, 5 }, new[] { 0, 99, 100, 1499, 1500 }.Select(Rank));
     }
 
     [Fact]

@@ -128,7 +128,7 @@ namespace UnityEngine
     }
 
     /// <summary>A download: a file:// address reads the file at once; any other answers an error.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         public string url { get; private set; }
         public string error { get; private set; }
@@ -163,6 +163,12 @@ namespace UnityEngine
                 int h = png ? bytes[20] << 24 | bytes[21] << 16 | bytes[22] << 8 | bytes[23] : 8;
                 return new Texture2D(w, h) { name = url };
             }
+        }
+
+        /// <summary>Releases the downloaded data.</summary>
+        public void Dispose()
+        {
+            bytes = null;
         }
     }
 
