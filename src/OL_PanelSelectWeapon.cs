@@ -9,14 +9,6 @@ public class OL_PanelSelectWeapon : MonoBehaviour
     // Gun pictures by weapon id.
     public Sprite[] gunSprites;
 
-    /// <summary>
-    /// Weapon 0 is every hero's own gun and always usable; another weapon needs a level above 0.
-    /// </summary>
-    bool IsAvailable(int id)
-    {
-        return id == 0 || LWDataManager.WeaponLevel(LWDataManager.currentCharacter, id + string.Empty) > 0;
-    }
-
     void OnEnable()
     {
         int hero = LWDataManager.currentCharacter;
@@ -24,7 +16,10 @@ public class OL_PanelSelectWeapon : MonoBehaviour
         for (int i = 0; i < buttons.Length; i++)
         {
             buttons[i].panelSelectWeapon = this;
-            buttons[i].SetData(i, gunSprites[i], LWDataManager.WeaponLevel(hero, i + string.Empty), IsAvailable(i), i == selected);
+            int level = LWDataManager.WeaponLevel(hero, i + string.Empty);
+            // Weapon 0 is every hero's own gun and always usable; another weapon needs a level
+            // above 0.
+            buttons[i].SetData(i, gunSprites[i], level, i == 0 || level > 0, i == selected);
         }
     }
 
