@@ -41,7 +41,7 @@ public static class Context
     public static int numberMatchShowAd;
     public static string REASON_ADMOB = string.Empty;
     public static bool canController = true;
-    public static bool canShowCommnent;
+    public static bool canShowComment;
     public static bool IsDisableEscape;
     public static bool isShowNetwork;
     public static bool isShowOnline;

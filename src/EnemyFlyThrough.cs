@@ -124,13 +124,13 @@ public class EnemyFlyThrough : BaseMonster, IPlayerRespawnListener
 
     public virtual bool isVisible()
     {
-        Vector3 cameraPoisition = Camera.main.transform.position;
-        float ScreenHeight = Camera.main.orthographicSize;
-        float ScreenWidth = ScreenHeight * Screen.width / Screen.height;
+        Vector3 cameraPosition = Camera.main.transform.position;
+        float halfHeight = Camera.main.orthographicSize;
+        float halfWidth = halfHeight * Screen.width / Screen.height;
         // The rect is built from the half extents of the orthographic view. For example, size 5 on
         // a 16:9 screen gives a half-width of about 8.9. The added 2 and 1 units widen it only on
         // the right and top.
-        Rect rect = new Rect(cameraPoisition.x - ScreenWidth, cameraPoisition.y - ScreenHeight, 2 * ScreenWidth + 2, 2 * ScreenHeight + 1);
+        Rect rect = new Rect(cameraPosition.x - halfWidth, cameraPosition.y - halfHeight, 2 * halfWidth + 2, 2 * halfHeight + 1);
         return rect.Contains(new Vector2(transform.position.x, transform.position.y));
     }
 

@@ -104,10 +104,10 @@ public class EnemyFlyUp : BaseMonster, IPlayerRespawnListener
 
     public virtual bool isVisible()
     {
-        Vector3 cameraPoisition = Camera.main.transform.position;
-        float ScreenHeight = Camera.main.orthographicSize;
-        float ScreenWidth = ScreenHeight * Screen.width / Screen.height;
-        Rect rect = new Rect(cameraPoisition.x - ScreenWidth, cameraPoisition.y - ScreenHeight, 2 * ScreenWidth + 2, 2 * ScreenHeight + 1);
+        Vector3 cameraPosition = Camera.main.transform.position;
+        float halfHeight = Camera.main.orthographicSize;
+        float halfWidth = halfHeight * Screen.width / Screen.height;
+        Rect rect = new Rect(cameraPosition.x - halfWidth, cameraPosition.y - halfHeight, 2 * halfWidth + 2, 2 * halfHeight + 1);
         return rect.Contains(new Vector2(transform.position.x, transform.position.y));
     }
 }

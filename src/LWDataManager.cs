@@ -55,7 +55,7 @@ public static class LWDataManager
 
     // The free online item is offered once; the comment prompt shows until it has been shown.
     public static bool isShowFreeItem { get { return Bool("show_free_item", false); } set { SetBool("show_free_item", value); } }
-    public static bool CanShowCommnent { get { return Bool("can_show_comment", true); } set { SetBool("can_show_comment", value); } }
+    public static bool CanShowComment { get { return Bool("can_show_comment", true); } set { SetBool("can_show_comment", value); } }
 
     /// <summary>Whether the one-time reward for reaching a rank has been claimed.</summary>
     public static bool IsGetFirstReward(int rank) { return Bool("first_reward_" + rank, false); }

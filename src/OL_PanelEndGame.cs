@@ -320,7 +320,7 @@ public class OL_PanelEndGame : MonoBehaviour
 
         if (playerResult == 1)
         {
-            Context.canShowCommnent = true;
+            Context.canShowComment = true;
         }
     }
 

@@ -94,7 +94,7 @@ public class OL_PanelJoinRoom : Photon.PunBehaviour {
 
 		// These keys are read by the other player's panel as opponent properties, so both sides
 		// must use the same names.
-		ExitGames.Client.Photon.Hashtable propeties = new ExitGames.Client.Photon.Hashtable(){
+		ExitGames.Client.Photon.Hashtable properties = new ExitGames.Client.Photon.Hashtable(){
 			{"idHero", idHero},
 			{"heroLife", heroLife},
 			{"idWeapon", idWeapon},
@@ -110,8 +110,8 @@ public class OL_PanelJoinRoom : Photon.PunBehaviour {
 			{"boost_firerate", Context.percentBoostFirerate}
 		};
 
-		PhotonNetwork.player.SetCustomProperties (propeties);
-		panelHeroInfo.playerProperties = propeties;
+		PhotonNetwork.player.SetCustomProperties (properties);
+		panelHeroInfo.playerProperties = properties;
 
 	}
 

@@ -93,10 +93,10 @@ public class OL_PanelLobby : MonoBehaviour {
                 panelFreeItem.SetActive(true);
                 LWDataManager.isShowFreeItem = true;
             }
-            else if (Context.canShowCommnent && LWDataManager.CanShowCommnent)
+            else if (Context.canShowComment && LWDataManager.CanShowComment)
             {
                 panelCommnent.SetActive(true);
-                LWDataManager.CanShowCommnent = false;
+                LWDataManager.CanShowComment = false;
             }
         }
 	}

@@ -75,7 +75,7 @@ public class LobbyTests : Stage
     public void Lobby_OpensSelectedMode_BattleSendsDataAndConnects_PanelsOpen()
     {
         LWDataManager.numberMedal = -5;
-        Context.canShowCommnent = true;
+        Context.canShowComment = true;
         Context.pvpWeaponID = 3;
         Gold(100);
         OL_PanelLobby l = Lobby(0);
@@ -103,14 +103,14 @@ public class LobbyTests : Stage
     public void Lobby_Popups_CommentOnlyAfterFreeItem_OnceAndWhenAllowed()
     {
         LWDataManager.isShowFreeItem = true;
-        Context.canShowCommnent = true;
+        Context.canShowComment = true;
         OL_PanelLobby l = Lobby(0);
         Assert.True(l.panelCommnent.activeSelf);
         Assert.False(l.panelFreeItem.activeSelf);
         Reopen(l);
         Assert.False(l.panelCommnent.activeSelf);
-        LWDataManager.CanShowCommnent = true;
-        Context.canShowCommnent = false;
+        LWDataManager.CanShowComment = true;
+        Context.canShowComment = false;
         Reopen(l);
         Assert.False(l.panelCommnent.activeSelf);
     }

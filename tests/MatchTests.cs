@@ -111,10 +111,10 @@ public class MatchTests : Stage
     public void EndGame_BooksShowsCountsRewardsAndGoesToMenu()
     {
         var p = End(0); L.numberMedal = 100; L.highestMedal = 120;
-        C.canShowCommnent = false; C.numberMatchShowAd = 2; C.battleFee = 50;
+        C.canShowComment = false; C.numberMatchShowAd = 2; C.battleFee = 50;
         Match(); p.Setup(1, false, false, 300, -1, true, false, 200, 125.7f);
         Assert.Equal((1, 0, 130, 130), (L.PvpWin, L.PvpLose, L.numberMedal, L.highestMedal));
-        Assert.Equal(("02:05", p.spriteCubes[2], "Win", true), (p.textTime.text, p.imageCoopCubes[0].sprite, p.animator.currentState, C.canShowCommnent));
+        Assert.Equal(("02:05", p.spriteCubes[2], "Win", true), (p.textTime.text, p.imageCoopCubes[0].sprite, p.animator.currentState, C.canShowComment));
         Assert.Equal(p.soundWin, SoundManager.Instance.PlayedClips.Single());
 
         Engine.Run(0.03f);
