@@ -52,12 +52,12 @@ public class Demon : BaseMonster, IPlayerRespawnListener
     protected override void Update()
     {
         base.Update();
-        delay -= UnityEngine.Time.deltaTime;
+        delay -= Time.deltaTime;
         if (delay > 0)
         {
             return;
         }
-        cooldownShoot -= UnityEngine.Time.deltaTime;
+        cooldownShoot -= Time.deltaTime;
         if (IsFollowTarget)
         {
             distance = PersistentSingleton<GameManager>.Instance.Player.transform.position - transform.position;
@@ -79,7 +79,7 @@ public class Demon : BaseMonster, IPlayerRespawnListener
             // pulled back to the turret when the next shot fires.
             if (projectile == null)
             {
-                projectile = UnityEngine.Object.Instantiate<SimpleProjectile>(skullProjectile);
+                projectile = Instantiate(skullProjectile);
             }
             projectile.gameObject.SetActive(true);
             projectile.transform.position = transform.position;
@@ -93,7 +93,7 @@ public class Demon : BaseMonster, IPlayerRespawnListener
             }
             if (IsFollowTarget)
             {
-                direction = (Vector3)(PersistentSingleton<GameManager>.Instance.Player.transform.position - transform.position).normalized;
+                direction = (PersistentSingleton<GameManager>.Instance.Player.transform.position - transform.position).normalized;
             }
             projectile.Initialize(gameObject, direction, Vector3.zero);
             // The cooldown restarts at the inspector value.

@@ -51,7 +51,7 @@ public class EnemyFlyUp : BaseMonster, IPlayerRespawnListener
             {
                 FlyUp();
             }
-            transform.position += (float)(speed * Time.deltaTime) * new Vector3(0, 1, 0);
+            transform.position += speed * Time.deltaTime * new Vector3(0, 1, 0);
         }
     }
 

@@ -21,7 +21,7 @@ public class EnemyMoveFast : MonoBehaviour
     CorgiController corgiController;
     Animator _animator;
 
-    float gameObjectheight;
+    float gameObjectHeight;
 
     RaycastHit2D raycastHit1;
     RaycastHit2D raycastHit2;
@@ -33,7 +33,7 @@ public class EnemyMoveFast : MonoBehaviour
         stompable = GetComponent<Stompable>();
         _animator = GetComponent<Animator>();
         originSpeed = walkController.Speed;
-        gameObjectheight = GetComponent<BoxCollider2D>().size.y;
+        gameObjectHeight = GetComponent<BoxCollider2D>().size.y;
     }
 
     // Update is called once per frame
@@ -44,8 +44,8 @@ public class EnemyMoveFast : MonoBehaviour
         {
             // Two rays look for the Player layer along the walking direction. One starts at the
             // collider's bottom and one a quarter unit above its top.
-            raycastHit1 = MMDebug.RayCast(transform.position - new Vector3(0, (float)gameObjectheight / 2f, 0), walkController.getDirection().x * transform.right, raylength, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
-            raycastHit2 = MMDebug.RayCast(transform.position + new Vector3(0, (float)gameObjectheight / 2f + 0.25f, 0), walkController.getDirection().x * transform.right, raylength, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
+            raycastHit1 = MMDebug.RayCast(transform.position - new Vector3(0, gameObjectHeight / 2f, 0), walkController.getDirection().x * transform.right, raylength, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
+            raycastHit2 = MMDebug.RayCast(transform.position + new Vector3(0, gameObjectHeight / 2f + 0.25f, 0), walkController.getDirection().x * transform.right, raylength, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
 
             if (raycastHit1 || raycastHit2)
             {

@@ -167,7 +167,7 @@ public class EnemySpawner : BaseMonster, IPlayerRespawnListener
         {
             currentChild = Instantiate(enemyObj);
             listMonster.Add(currentChild);
-            currentChild.transform.parent = transform.transform;
+            currentChild.transform.parent = transform;
             currentChild.transform.position = spawmPos.position;
             currentChild.transform.localScale = spawmPos.localScale;
             // The held minion is parented, frozen and non-colliding, so it rides along until Spawn

@@ -307,14 +307,14 @@ public class OL_PanelEndGame : MonoBehaviour
         {
             case -1:                
                 animator.Play("Lose", 0);
-                PersistentSingleton<MoreMountains.CorgiEngine.SoundManager>.Instance.PlayOneShot(soundLose, 1f);
+                PersistentSingleton<SoundManager>.Instance.PlayOneShot(soundLose, 1f);
                 break;
             case 0:
                 animator.Play("Draw", 0);
                 break;
             case 1:
                 animator.Play("Win", 0);
-                PersistentSingleton<MoreMountains.CorgiEngine.SoundManager>.Instance.PlayOneShot(soundWin, 1f);
+                PersistentSingleton<SoundManager>.Instance.PlayOneShot(soundWin, 1f);
                 break;
         }
 

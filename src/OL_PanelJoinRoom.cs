@@ -82,7 +82,7 @@ public class OL_PanelJoinRoom : Photon.PunBehaviour {
 		string idFB = LWDataManager.FBId;
         int numberMedal = LWDataManager.numberMedal;
 		// Throws if Config._gameVersion is not a plain integer string.
-		int onlineVersion = System.Int32.Parse(Config._gameVersion);
+		int onlineVersion = int.Parse(Config._gameVersion);
 
 		Context.pvpHeroId = idHero;
 		Context.pvpWeaponID = idWeapon;

@@ -204,7 +204,7 @@ public class OL_PanelLobby : MonoBehaviour {
 
 		int numberMedal = LWDataManager.numberMedal;
 
-		int onlineVersion = System.Int32.Parse(Config._gameVersion);
+		int onlineVersion = int.Parse(Config._gameVersion);
 
         // Challenge mode caps life at 6 and weapon level at 2, so players start on equal stats.
         if (Context.idOnlineMode == 2)
@@ -306,14 +306,14 @@ public class OL_PanelLobby : MonoBehaviour {
 	}
 
 	private void OnFBLogin(){
-		LWDataManager.FBId = Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
+		LWDataManager.FBId = AccessToken.CurrentAccessToken.UserId;
 		Context.pvpIdFb = LWDataManager.FBId;
 		Context.pvpLinkAvatar = "https://graph.facebook.com/" + LWDataManager.FBId + "/picture?type=square";
 		LWDataManager.AvatarLink = Context.pvpLinkAvatar;
 
 		StartCoroutine (GetAvatarFbFromLink ("https://graph.facebook.com/" + LWDataManager.FBId + "/picture?type=square"));
 
-		FB.API("/me?fields=id,name",Facebook.Unity.HttpMethod.GET,OnGetInfo);
+		FB.API("/me?fields=id,name",HttpMethod.GET,OnGetInfo);
 
 		// First-login bonus of 500 coins is paid only once, guarded by the stored first-login
 		// flag.
