@@ -23,8 +23,8 @@ public class EnemyMoveFast : MonoBehaviour
 
     float gameObjectHeight;
 
-    RaycastHit2D raycastHit1;
-    RaycastHit2D raycastHit2;
+    RaycastHit2D lowerHit;
+    RaycastHit2D upperHit;
 
     // Start is called before the first frame update
     void Start()
@@ -44,10 +44,10 @@ public class EnemyMoveFast : MonoBehaviour
         {
             // Two rays look for the Player layer along the walking direction. One starts at the
             // collider's bottom and one a quarter unit above its top.
-            raycastHit1 = MMDebug.RayCast(transform.position - new Vector3(0, gameObjectHeight / 2f, 0), walkController.getDirection().x * transform.right, raylength, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
-            raycastHit2 = MMDebug.RayCast(transform.position + new Vector3(0, gameObjectHeight / 2f + 0.25f, 0), walkController.getDirection().x * transform.right, raylength, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
+            lowerHit = MMDebug.RayCast(transform.position - new Vector3(0, gameObjectHeight / 2f, 0), walkController.getDirection().x * transform.right, raylength, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
+            upperHit = MMDebug.RayCast(transform.position + new Vector3(0, gameObjectHeight / 2f + 0.25f, 0), walkController.getDirection().x * transform.right, raylength, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
 
-            if (raycastHit1 || raycastHit2)
+            if (lowerHit || upperHit)
             {
                 MoveFast();
             }

@@ -66,28 +66,28 @@ public class EnemySpawner : BaseMonster, IPlayerRespawnListener
                 Vector2 pos = new Vector2(transform.position.x, transform.position.y);
                 // Three downward rays, each 20 units long, at x offsets of -1.5, +1.5 and 0, look
                 // for the player below. The gizmo box covers this area.
-                RaycastHit2D hit = MMDebug.RayCast(pos + new Vector2(-1.5f, 0), -Vector3.up, 20, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
-                RaycastHit2D hit2 = MMDebug.RayCast(pos - new Vector2(-1.5f, 0), -Vector3.up, 20, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
-                RaycastHit2D hit3 = MMDebug.RayCast(pos - new Vector2(0, 0), -Vector3.up, 20, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
+                RaycastHit2D hitLeft = MMDebug.RayCast(pos + new Vector2(-1.5f, 0), -Vector3.up, 20, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
+                RaycastHit2D hitRight = MMDebug.RayCast(pos - new Vector2(-1.5f, 0), -Vector3.up, 20, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
+                RaycastHit2D hitCentre = MMDebug.RayCast(pos - new Vector2(0, 0), -Vector3.up, 20, 1 << LayerMask.NameToLayer("Player"), Color.yellow, true);
                 bool isSpawn = false;
-                if (hit)
+                if (hitLeft)
                 {
                     // The hit must also lie within range of the patrol centre horizontally.
-                    if (Mathf.Abs(hit.point.x - startPos.x) < range)
+                    if (Mathf.Abs(hitLeft.point.x - startPos.x) < range)
                     {
                         isSpawn = true;
                     }
                 }
-                if (hit2)
+                if (hitRight)
                 {
-                    if (Mathf.Abs(hit2.point.x - startPos.x) < range)
+                    if (Mathf.Abs(hitRight.point.x - startPos.x) < range)
                     {
                         isSpawn = true;
                     }
                 }
-                if (hit3)
+                if (hitCentre)
                 {
-                    if (Mathf.Abs(hit3.point.x - startPos.x) < range)
+                    if (Mathf.Abs(hitCentre.point.x - startPos.x) < range)
                     {
                         isSpawn = true;
                     }

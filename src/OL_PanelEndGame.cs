@@ -26,8 +26,8 @@ public class OL_PanelEndGame : MonoBehaviour
     public int playerScore;
     public int opponentScore;
 
-    float fakeScore1;
-    float fakeScore2;
+    float shownPlayerScore;
+    float shownOpponentScore;
     float speedAddScore = 100f;
     int pResult;
     int oResult;
@@ -78,30 +78,30 @@ public class OL_PanelEndGame : MonoBehaviour
         // count.
         if (isStartCountScore)
         {
-            if (fakeScore1 < playerScore)
+            if (shownPlayerScore < playerScore)
             {
-                fakeScore1 += speedAddScore * Time.unscaledDeltaTime;
+                shownPlayerScore += speedAddScore * Time.unscaledDeltaTime;
             }
             else
             {
                 // Snapping to the target makes the equality check below exact once the count
                 // passes it.
-                fakeScore1 = playerScore;
+                shownPlayerScore = playerScore;
             }
 
-            textPlayerScore.text = scoreToText((int)fakeScore1);
+            textPlayerScore.text = scoreToText((int)shownPlayerScore);
 
-            if (fakeScore2 < opponentScore)
+            if (shownOpponentScore < opponentScore)
             {
-                fakeScore2 += speedAddScore * Time.unscaledDeltaTime;
+                shownOpponentScore += speedAddScore * Time.unscaledDeltaTime;
             }
             else
             {
-                fakeScore2 = opponentScore;
+                shownOpponentScore = opponentScore;
             }
-            textOpponentScore.text = scoreToText((int)fakeScore2);
+            textOpponentScore.text = scoreToText((int)shownOpponentScore);
 
-            if (fakeScore1 == playerScore && fakeScore2 == opponentScore)
+            if (shownPlayerScore == playerScore && shownOpponentScore == opponentScore)
             {
                 FinishScoreCounting();
             }
