@@ -66,7 +66,6 @@ public class EnemyFlyUp : BaseMonster, IPlayerRespawnListener
         isUp = true;
         speed = speedBegin;
         direction = new Vector3(0, 1f, 0);
-        speed = speedBegin;
         transform.position = startPos;
     }
 
